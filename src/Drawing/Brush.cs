@@ -1,0 +1,46 @@
+using System;
+using System.Drawing;
+
+namespace Special.Drawing
+{
+	/// <summary>
+	/// Summary description for Brush.
+	/// </summary>
+	public class Brush
+	{
+		/// <summary>
+		/// Set once by the static constructor to a white brush.
+		/// </summary>
+		private static Brush	defaultBrush;
+		public static  Brush	DefaultBrush{get{return defaultBrush;}}
+		
+		public Brush(Color color)
+		{
+			this.color	= color;
+		}
+
+		private Color	color;
+		public virtual Color Color{get{return color;}}
+
+		/// <summary>
+		/// Hash and equality use only the color, so separately made brushes of one color are equal.
+		/// </summary>
+		public override int GetHashCode()
+		{
+			return color.GetHashCode();
+		}
+			
+		public override bool Equals(object obj)
+		{
+			if(obj is Brush)
+				return color.Equals((obj as Brush).color);
+			else
+				return base.Equals (obj);
+		}
+
+		static Brush()
+		{
+			defaultBrush	= new Brush(Color.White);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+namespace Special.Gui
+{
+	/// <summary>
+	/// Делегат события полотна отрисовки
+	/// </summary>
+	public delegate void RenderingPaintEventHandler(object sender, RenderingPaintEventArgs e);
+}
