@@ -11,6 +11,6 @@ namespace Special.Drawing
 		Point Location { get; set; }
 		Size Size { get; set; }
 
-		Rectangle Bounds { get; set; }
+		System.Drawing.Rectangle Bounds { get; set; }
 	}
 }

@@ -319,6 +319,31 @@ namespace Special.Drawing
 		}
 
 		/// <summary>
+		/// Bounds of the characters from <paramref name="start"/> to <paramref name="end"/> - 1,
+		/// one per character. At most MeasurementBlockSize characters can be measured at once.
+		/// </summary>
+		public Rectangle[] MeasureCharacters(Text text, int start, int end)
+		{
+			CharacterRange[] ranges = new CharacterRange[end - start];
+			for(int i = 0; i < ranges.Length; i++)
+				ranges[i] = new CharacterRange(start + i, 1);
+
+			// The caller's format is copied, so its measurable ranges stay as they were.
+			using(StringFormat format = text.Format == null ? new StringFormat() : new StringFormat(text.Format))
+			{
+				format.SetMeasurableCharacterRanges(ranges);
+				Region[] regions = MeasureCharacterRanges(text.TextString, text.Font, text.LayoutRectangle, format);
+				Rectangle[] results = new Rectangle[regions.Length];
+				for(int i = 0; i < regions.Length; i++)
+				{
+					results[i] = System.Drawing.Rectangle.Truncate(GetRegionBounds(regions[i]));
+					regions[i].Dispose();
+				}
+				return results;
+			}
+		}
+
+		/// <summary>
 		/// A null format leaves formatting to the provider.
 		/// </summary>
 		public void Render(Pen pen, Brush brush, IGraphicObject graphicObject)

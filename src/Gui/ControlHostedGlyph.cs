@@ -18,10 +18,12 @@ namespace Special.Gui
 			base()
 		{
 			ParentControl = parentControl;
+			// The cursor is set before the input exists, so setting it dispatches no mouse move,
+			// which would make the parent control's handle while that control is still being made.
+			Cursor = Cursors.Arrow;
 			// Input is created after ParentControl, so OnParentControlChanged runs before the
 			// input exists.
 			input = new GlyphHostedInput(this);
-			Cursor = Cursors.Arrow;
 		}
 
 		public ControlHostedGlyph() :

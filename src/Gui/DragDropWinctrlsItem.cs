@@ -32,7 +32,7 @@ namespace Special.Gui
 		{
 			if (!IsSimpleData) return null;
 			string[] formats = dataObject.GetFormats(true);
-			return null;
+			return formats.Length == 0 ? null : dataObject.GetData(formats[0]);
 		}
 
 		public override bool CanBeConvertedTo(Type targetType, TypeConverterCollection typeConverters)

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Special.Drawing;
 using Special.Drawing.IBoundedObjectWrappers;
-using Special.Windows.Forms;
 using Rectangle = System.Drawing.Rectangle;
 
 namespace Special.Gui {
@@ -24,7 +23,7 @@ namespace Special.Gui {
         #endregion
         
         #region конструкторы
-        public FormsControlCollapser(Control control) {
+        public FormsControlCollapser(System.Windows.Forms.Control control) {
             animatedResizer.AnimationStarts += new EventHandler(animatedResizer_AnimationStarts);
             animatedResizer.AnimationEnds += new EventHandler(animatedResizer_AnimationEnds);
             Control = control;
@@ -36,7 +35,7 @@ namespace Special.Gui {
         #region [публичные] свойства
 
         [RefreshProperties(RefreshProperties.All)]
-        public Control Control {
+        public System.Windows.Forms.Control Control {
             get { return control; }
             set {
                 if (control != value) {
@@ -197,7 +196,7 @@ namespace Special.Gui {
             }
         }
 
-        private Control control;
+        private System.Windows.Forms.Control control;
         private bool controlCollapsed;
         private Rectangle collapsedBounds;
         private Rectangle expandedBounds;

@@ -65,15 +65,20 @@ namespace Special.Gui
 		/// </summary>
 		public Glyph()
 		{
-			// The strategy is created inside the constructor through a virtual call, so an
-			// override runs before the subclass's own constructor body.
-			dispatchingStrategy = CreateDispatchingStrategy();
-			if (dispatchingStrategy == null) throw new NullReferenceException("Cannot create dispatching strategy.");
-
 			eventsList = new EventHandlerList();
 			children = new GlyphCollection(this);
 			privateChildren = new GlyphCollection(this);
 			allChildren = new AllChildrenCollection(this);
+			// The strategy is created inside the constructor through a virtual call, so an
+			// override runs before the subclass's own constructor body. It comes after the
+			// children collections, which StandardDispatcher takes as its recipients.
+			dispatchingStrategy = CreateDispatchingStrategy();
+			if (dispatchingStrategy == null) throw new NullReferenceException("Cannot create dispatching strategy.");
+
+			children.Added += new GlyphEventHandler(glyphs_Added);
+			children.Removed += new GlyphEventHandler(glyphs_Removed);
+			privateChildren.Added += new GlyphEventHandler(privateChildren_Added);
+			privateChildren.Removed += new GlyphEventHandler(privateChildren_Removed);
 			childIndex = -1;
 			anchor = AnchorStyles.Top | AnchorStyles.Left;
 			visible = true;
@@ -302,7 +307,7 @@ namespace Special.Gui
 			// The index refers to the parent's public children only, with a valid range of 0 to
 			// Count-1.
 			if (newIndex < 0 || newIndex >= parent.children.Count) throw new ArgumentOutOfRangeException("newIndex", newIndex, string.Format("Value should be in range [0; {0}].", parent.children.Count - 1));
-			parent.children.ChangeGlyphIndex(childIndex, newIndex);
+			parent.children.ChangeGlyphIndex(parent.children.IndexOf(this), newIndex);
 		}
 
 		#endregion
@@ -991,10 +996,7 @@ namespace Special.Gui
 			set
 			{
 				Special.Drawing.Point loc = FromParentPoint(value);
-				// FromParentPoint returns the target in this glyph's own coordinates. Adding that
-				// offset to the current location gives the new location, but the code subtracts
-				// the current location instead.
-				Location = new Special.Drawing.Point(loc.X - bounds.X, loc.Y - bounds.Y);
+				Location = new Special.Drawing.Point(loc.X + bounds.X, loc.Y + bounds.Y);
 			}
 		}
 
@@ -1049,7 +1051,7 @@ namespace Special.Gui
 		private float rotationAngle;
 
 		/// <summary>
-		/// Gets or sets rotation angle in radians.
+		/// Gets or sets rotation angle in degrees.
 		/// </summary>
 		public float RotationAngle
 		{
@@ -2973,10 +2975,8 @@ namespace Special.Gui
 			public int IndexOf(Glyph glyph)
 			{
 				int index = this.glyph.children.IndexOf(glyph);
-				// The returned index is the position within whichever list the glyph is in, not
-				// its position in this combined view.
 				if (index == -1) return this.glyph.privateChildren.IndexOf(glyph);
-				return index;
+				return index + this.glyph.privateChildren.Count;
 			}
 
 			/// <summary>

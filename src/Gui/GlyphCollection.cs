@@ -10,6 +10,13 @@ namespace Special.Gui
 		public GlyphCollection()
 		{ }
 
+		/// <summary>
+		/// Creates the collection of children of the given glyph.
+		/// </summary>
+		/// <param name="owner">The glyph whose children the collection holds.</param>
+		public GlyphCollection(Glyph owner)
+		{ }
+
 		//members
 
 		protected override Type ItemType

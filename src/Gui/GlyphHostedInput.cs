@@ -134,17 +134,19 @@ namespace Special.Gui
 			// keep getting messages.
 			SetCapture(null);
 			host.DispatcherInternal.DispatchDragOver(ea);
-			// Only DragEnter copies the effect back; ProcessDragOver does not set e.Effect, so the
-			// effect set on enter stays for the rest of the drag.
+			// The effect chosen by the glyphs goes back to Windows Forms, here and on every drag
+			// over.
 			e.Effect = ea.Effect;
 		}
 
 		internal void ProcessDragOver(DragEventArgs e)
 		{
 			Drawing.Point point = new Drawing.Point(e.X, e.Y);
-			host.DispatcherInternal.DispatchDragOver(new DragDropEventArgs(currentDragDropData, 
+			DragDropEventArgs ea = new DragDropEventArgs(currentDragDropData, 
 				(Drawing.Point)host.ParentControl.PointToClient((System.Drawing.Point)point),
-				allowedDropEffects));
+				allowedDropEffects);
+			host.DispatcherInternal.DispatchDragOver(ea);
+			e.Effect = ea.Effect;
 		}
 
 		internal void ProcessDragDrop(DragEventArgs e)
@@ -206,7 +208,7 @@ namespace Special.Gui
 		/// <returns></returns>
 		public override MouseButtons MouseButtons
 		{
-			get { return Control.MouseButtons; }
+			get { return System.Windows.Forms.Control.MouseButtons; }
 		}
 
 		/// <summary>
@@ -217,7 +219,7 @@ namespace Special.Gui
 		{
 			// Control.MousePosition is in screen coordinates; it is turned into coordinates of the
 			// root glyph.
-			get { return (Drawing.Point)host.PointToClient(Control.MousePosition); }
+			get { return (Drawing.Point)host.PointToClient(System.Windows.Forms.Control.MousePosition); }
 		}
 
 		/// <summary>
@@ -314,10 +316,11 @@ namespace Special.Gui
 			{
 				Drawing.Point location = 
 					(Drawing.Point)host.PointToScreen((System.Drawing.Point)new Drawing.Point(e.X, e.Y));
-				Drawing.Point cclocation = (Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location);
+				Drawing.Point cclocation = CurrentCapture.ToParentPoint((Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location));
 
 				// Mouse up goes through the captured glyph's dispatcher, so its children may get
-				// it; move and wheel go to ReceiveXXX of the glyph itself.
+				// it; move and wheel go to ReceiveXXX of the glyph itself. The dispatcher takes
+				// the point in the parent's coordinates.
 				return CurrentCapture.DispatcherInternal.DispatchMouseUp(
 					new MouseEventArgs(e.Button, e.Clicks, cclocation.X, cclocation.Y, e.Delta));
 			}
@@ -369,12 +372,62 @@ namespace Special.Gui
 			}
 		}
 
+		/// <summary>
+		/// Передает сообщение о нажатии клавиши.
+		/// </summary>
+		/// <param name="e">Информация о клавиатуре.</param>
+		/// <returns>true если глифы обработали сообщение.</returns>
+		public override bool DispatchKeyDown(KeyEventArgs e)
+		{
+			AcceptModifierKeys(e);
+			if (CurrentFocused == null)
+			{
+				return host.DispatcherInternal.DispatchKeyDown(e);
+			}
+			else
+			{
+				return CurrentFocused.DispatcherInternal.DispatchKeyDown(e);
+			}
+		}
+
+		/// <summary>
+		/// Передает сообщение об отпускании клавиши.
+		/// </summary>
+		/// <param name="e">Информация о клавиатуре.</param>
+		/// <returns>true если глифы обработали сообщение.</returns>
+		public override bool DispatchKeyUp(KeyEventArgs e)
+		{
+			AcceptModifierKeys(e);
+			if (CurrentFocused == null)
+			{
+				return host.DispatcherInternal.DispatchKeyUp(e);
+			}
+			else
+			{
+				return CurrentFocused.DispatcherInternal.DispatchKeyUp(e);
+			}
+		}
+
+		private void AcceptModifierKeys(KeyEventArgs e)
+		{
+			// The key event's modifiers are those held after the key went down or up.
+			Gui.ModifierKeys keys = Gui.ModifierKeys.None;
+			if (e.Shift) keys |= Gui.ModifierKeys.Shift;
+			if (e.Control) keys |= Gui.ModifierKeys.Control;
+			if (e.Alt) keys |= Gui.ModifierKeys.Alt;
+			if (keys != modifierKeys)
+			{
+				modifierKeys = keys;
+				OnModifierKeysChanged();
+			}
+		}
+
 		/// <summary>Передает сообщение о перемещении мыши в ее текущем положении.</summary>
 		public override void DispatchMouseTrembling()
 		{
 			// Sends a move with no buttons at the current cursor position, so hover state is
 			// refreshed after changes made without mouse input.
-			Drawing.Point location = (Drawing.Point)host.PointToClient(Control.MousePosition);
+			Drawing.Point location = (Drawing.Point)host.PointToClient(System.Windows.Forms.Control.MousePosition);
 			DispatchMouseMove(
 				new MouseEventArgs(MouseButtons.None, 0, location.X, location.Y, 0));
 		}

@@ -116,6 +116,13 @@ namespace Special.Gui
 			base.OnSizeChanged();
 		}
 
+		/// <summary>
+		/// Rebuilds the cached outline from the client rectangle, fillet and corners.
+		/// </summary>
+		private void UpdateRectangle() {
+			rectangle = new FilletRectangle(ClientRectangle,fillet,corners);
+		}
+
 		/// <inheritdoc/>
 		protected override void Render(RenderingPaintEventArgs e) {
 

@@ -222,6 +222,8 @@ namespace Special.Gui {
             // over the translucent shadow.
             pevent.Graphics.Clip = Special.Drawing.PathOperations.NullRegion;
             base.OnPaintBackground (pevent);
+            // The same Graphics may go on to OnPaint (it does under Mono), so the clip is lifted.
+            pevent.Graphics.ResetClip();
         }
 
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e) {

@@ -97,6 +97,42 @@ namespace Special.Gui {
         #endregion
 
         #region публичные методы
+        /// <summary>
+        /// Moves the object to targetBounds over animationTime milliseconds, one frame every
+        /// MinimumAnimationTime milliseconds. The steps shrink geometrically so that the last one
+        /// is animationEvenness times the first: 1 gives equal steps, lower values start faster
+        /// and slow down towards the target. A running animation is ended first. A time below
+        /// MinimumAnimationTime sets the target bounds at once, still raising both events.
+        /// </summary>
+        public void BeginResize(IBoundedObject boundedObject, Rectangle targetBounds, int animationTime, float animationEvenness) {
+            AssertAnimationTime(animationTime);
+            AssertAnimationEvenness(animationEvenness);
+            EndResize();
+            lock (this) {
+                this.boundedObject = boundedObject;
+                this.targetBounds = targetBounds;
+                Rectangle bounds = boundedObject.Bounds;
+                currentLocation = new PointF(bounds.X, bounds.Y);
+                currentSize = new SizeF(bounds.Width, bounds.Height);
+                int frames = Math.Max(1, animationTime / MinimumAnimationTime);
+                double ratio = (frames > 1) ? Math.Pow(animationEvenness, 1.0 / (frames - 1)) : 1.0;
+                // Share of the whole way made by the first frame, so that all the frames add up to it.
+                float share = (float)((ratio == 1.0) ? 1.0 / frames : (1.0 - ratio) / (1.0 - Math.Pow(ratio, frames)));
+                deltaRatio = (float)ratio;
+                deltaLocation = new PointF((targetBounds.X - bounds.X) * share, (targetBounds.Y - bounds.Y) * share);
+                deltaSize = new SizeF((targetBounds.Width - bounds.Width) * share, (targetBounds.Height - bounds.Height) * share);
+                OnAnimationStarts();
+                if (animationTime < MinimumAnimationTime) {
+                    EndResize(true);
+                    return;
+                }
+                animationTimer.Interval = MinimumAnimationTime;
+                limitTimer.Interval = animationTime;
+                animationTimer.Start();
+                limitTimer.Start();
+            }
+        }
+
         public void BeginResize(IBoundedObject boundedObject, Rectangle targetBounds, int animationTime) {
             BeginResize(boundedObject, targetBounds, animationTime, this.animationEvenness);
         }
@@ -139,9 +175,32 @@ namespace Special.Gui {
         private SizeF currentSize;
         private SizeF deltaSize;
         private PointF deltaLocation;
+        // Each frame's deltas are the previous frame's times this.
+        private float deltaRatio;
         private bool animationInProgress = false;
         private Timer animationTimer = new Timer();
         private Timer limitTimer = new Timer();
+
+        /// <summary>
+        /// One frame: the bounds move on by the deltas, never past targetBounds, and the deltas
+        /// shrink for the next frame.
+        /// </summary>
+        private void animationTimer_Tick(object sender, EventArgs e) {
+            lock (this) {
+                currentLocation = new PointF(Approach(currentLocation.X, deltaLocation.X, targetBounds.X),
+                    Approach(currentLocation.Y, deltaLocation.Y, targetBounds.Y));
+                currentSize = new SizeF(Approach(currentSize.Width, deltaSize.Width, targetBounds.Width),
+                    Approach(currentSize.Height, deltaSize.Height, targetBounds.Height));
+                deltaLocation = new PointF(deltaLocation.X * deltaRatio, deltaLocation.Y * deltaRatio);
+                deltaSize = new SizeF(deltaSize.Width * deltaRatio, deltaSize.Height * deltaRatio);
+                boundedObject.Bounds = new Rectangle((int)Math.Round(currentLocation.X), (int)Math.Round(currentLocation.Y),
+                    (int)Math.Round(currentSize.Width), (int)Math.Round(currentSize.Height));
+            }
+        }
+
+        private static float Approach(float value, float delta, float target) {
+            return (Math.Abs(target - value) <= Math.Abs(delta)) ? target : value + delta;
+        }
 
         /// <summary>
         /// The limit timer ends the animation at the target bounds even if frames were missed.

@@ -373,7 +373,7 @@ namespace Special.Gui
 
 			// Get coordinates local to the glyph.
 			Point localPoint =
-				(Point)ownerGlyph.FromParentPoint((Point)new Point(e.X,e.Y));
+				(Point)glyph.FromParentPoint((Point)new Point(e.X,e.Y));
 			System.Windows.Forms.MouseEventArgs ea =
 				new MouseEventArgs(e.Button,e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 

@@ -36,7 +36,7 @@ namespace Special.Gui
 			imageGlyph.MouseTransparent = true;
 
 			textGlyph = new TextGlyph();
-			textGlyph.Text = title;
+			Text = title;
 			textGlyph.ForeColor = Color.White;
 			textGlyph.TextAlign = ContentAlignment.MiddleLeft;
 			textGlyph.MouseTransparent = true;

@@ -53,7 +53,7 @@ namespace Special.Drawing.GdiPlus
 				if(brush is HatchBrush)
 				{
 					HatchBrush hatchBrush = brush as HatchBrush;
-					gdiBrush = new System.Drawing.Drawing2D.HatchBrush(hatchBrush.HatchStyle, System.Drawing.Color.Transparent, brush.Color);
+					gdiBrush = new System.Drawing.Drawing2D.HatchBrush(hatchBrush.HatchStyle, brush.Color, System.Drawing.Color.Transparent);
 				}
 				else
 					gdiBrush = new SolidBrush(brush.Color);
