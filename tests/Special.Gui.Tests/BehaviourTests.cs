@@ -296,15 +296,19 @@ namespace Special.Gui.Tests
 				};
 				IDropTarget drop = host;
 
-				DragEventArgs enter = drag(30, 20);
+				// The drag comes in beside the glyphs; the effect the target chooses comes back on over.
+				DragEventArgs enter = drag(180, 80);
 				drop.OnDragEnter(enter);
+				DragEventArgs over = drag(30, 20);
+				drop.OnDragOver(over);
 				drop.OnDragOver(drag(40, 30));
 				drop.OnDragDrop(drag(40, 30));
 				drop.OnDragEnter(drag(120, 20));
 				drop.OnDragOver(drag(130, 30));
 				drop.OnDragDrop(drag(130, 30));
 
-				Assert.Equal(DragDropEffects.Copy, enter.Effect);
+				Assert.Equal(DragDropEffects.None, enter.Effect);
+				Assert.Equal(DragDropEffects.Copy, over.Effect);
 				Assert.Equal(new[] { "target enter 10,10", "target over 10,10" }, log.Take(2));
 				Assert.Contains("target over 20,20", log);
 				Assert.Equal("target drop 20,20 hello hello", log.Last());

@@ -286,6 +286,7 @@ namespace Special.Gui.Tests
 			// Headers stacked, each with its white title on the steel blue face.
 			Assert.Equal(new Rectangle(0, 0, 150, 22), (Rectangle)first.Glyph.Bounds);
 			Assert.Equal(new Rectangle(0, 22, 150, 22), (Rectangle)second.Glyph.Bounds);
+			Assert.Same(second, toolBox.Groups["Second"]);
 			Bitmap bitmap = PaintHost();
 			Assert.True(IsNear(bitmap.GetPixel(140, 11), Color.SteelBlue));
 			Assert.True(CountPixels(bitmap, new Rectangle(10, 0, 100, 22), c => IsNear(c, Color.White)) > 0);

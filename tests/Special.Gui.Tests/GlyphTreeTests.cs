@@ -58,7 +58,7 @@ namespace Special.Gui.Tests
 			g.MouseLeave += (s, e) => log.Add(name + ":leave");
 			g.MouseMove += (s, e) => log.Add(name + ":move " + e.X + "," + e.Y);
 			g.MouseDown += (s, e) => log.Add(name + ":down");
-			g.MouseUp += (s, e) => log.Add(name + ":up");
+			g.MouseUp += (s, e) => log.Add(name + ":up " + e.X + "," + e.Y);
 			g.Click += (s, e) => log.Add(name + ":click");
 		}
 
@@ -123,7 +123,7 @@ namespace Special.Gui.Tests
 				Assert.Equal(new[] {
 					"A:enter", "A:move 10,10",
 					"B:enter", "B:move 10,10", "A:leave",
-					"B:down", "B:move 100,70", "B:move 10,10", "B:up", "B:click" }, log);
+					"B:down", "B:move 100,70", "B:move 10,10", "B:up 10,10", "B:click" }, log);
 			}
 		}
 
