@@ -22,8 +22,8 @@ namespace Special.Drawing
 			this.y = y;
 		}
 
-		public int X{get{return x;}set{x = value;}}
-		public int Y{get{return y;}set{y = value;}}
+		public int X{get{return x;}}
+		public int Y{get{return y;}}
 
 		/// <summary>
 		/// Rotates this point in place about the center by the angle in degrees, the way

@@ -17,7 +17,7 @@ namespace Special.Drawing
 			this.y = y;
 		}
 
-		public float X{get{return x;}set{x = value;}}
-		public float Y{get{return y;}set{y = value;}}
+		public float X{get{return x;}}
+		public float Y{get{return y;}}
 	}
 }

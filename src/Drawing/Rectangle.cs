@@ -34,10 +34,10 @@ namespace Special.Drawing
 		{
 		}
 
-		public int X{get{return x;}set{x = value;}}
-		public int Y{get{return y;}set{y = value;}}
-		public int Width{get{return width;}set{width = value;}}
-		public int Height{get{return height;}set{height = value;}}
+		public int X{get{return x;}}
+		public int Y{get{return y;}}
+		public int Width{get{return width;}}
+		public int Height{get{return height;}}
 
 		public int Left{get{return x;}}
 		public int Top{get{return y;}}
