@@ -30,17 +30,6 @@ namespace Special.Collections
 		}
 
 		/// <summary>
-		/// Gets a value indicating whether access to the collection is synchronized.
-		/// </summary>
-		public bool IsSynchronized
-		{
-			get
-			{
-				return InnerList.IsSynchronized;
-			}
-		}
-
-		/// <summary>
 		/// Gets an object that can be used to synchronize access to the collection.
 		/// </summary>
 		public object SyncRoot

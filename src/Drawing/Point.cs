@@ -61,11 +61,6 @@ namespace Special.Drawing
 			return x ^ (y << 16) ^ (y >> 16);
 		}
 
-		public override string ToString()
-		{
-			return string.Format("{{X={0},Y={1}}}", x, y);
-		}
-
 		public static implicit operator System.Drawing.Point(Point point)
 		{
 			return new System.Drawing.Point(point.x, point.y);

@@ -98,11 +98,6 @@ namespace Special.Drawing
 			return ((System.Drawing.Rectangle)this).GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return string.Format("{{X={0},Y={1},Width={2},Height={3}}}", x, y, width, height);
-		}
-
 		public static implicit operator System.Drawing.Rectangle(Rectangle rect)
 		{
 			return new System.Drawing.Rectangle(rect.x, rect.y, rect.width, rect.height);

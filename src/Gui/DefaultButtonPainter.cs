@@ -12,7 +12,7 @@ namespace Special.Gui
 	/// <summary>
 	/// The button painter of the <see cref="DefaultTheme"/>: the button's back colour inside a
 	/// two-line raised border, sunken while the left mouse button is down, and its text in its
-	/// font and fore colour (grey when the button is disabled) placed by its text alignment.
+	/// font and fore colour placed by its text alignment.
 	/// </summary>
 	public class DefaultButtonPainter : IButtonPainter
 	{
@@ -68,10 +68,9 @@ namespace Special.Gui
 			// The text keeps off the border and moves one pixel down and right when pressed.
 			Rectangle textRectangle = new Rectangle(2, 2, button.Width - 4, button.Height - 4);
 			if (leftButtonDown) textRectangle.Offset(1, 1);
-			Color textColor = button.Enabled ? button.ForeColor : SystemColors.GrayText;
 			using (StringFormat format = Alignment.GetStringFormat(button.TextAlign))
 			{
-				surface.DrawString(button.Text, button.Font, new Brush(textColor), textRectangle, format);
+				surface.DrawString(button.Text, button.Font, new Brush(button.ForeColor), textRectangle, format);
 			}
 		}
 

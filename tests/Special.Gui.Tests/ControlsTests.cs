@@ -239,21 +239,6 @@ namespace Special.Gui.Tests
 			Assert.Equal(1, clicks);
 		}
 
-		[Fact]
-		public void DisabledButtonTextIsGreyed()
-		{
-			Button button = new Button("OK");
-			button.Bounds = new Rectangle(10, 10, 100, 30);
-			button.ForeColor = Color.Blue;
-			button.Enabled = false;
-			host.Children.Add(button);
-
-			Bitmap bitmap = PaintHost();
-			Rectangle inside = new Rectangle(12, 12, 96, 26);
-			Assert.Equal(0, CountPixels(bitmap, inside, c => c.B > 150 && c.R < 120));
-			Assert.True(CountPixels(bitmap, inside, c => IsNear(c, SystemColors.GrayText)) > 0);
-		}
-
 		#endregion
 
 		#region J12 tool box

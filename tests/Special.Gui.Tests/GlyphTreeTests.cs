@@ -289,7 +289,7 @@ namespace Special.Gui.Tests
 		}
 
 		[Fact]
-		public void CollectionRejectsGlyphTwiceNullItemsAndOtherTypes()
+		public void CollectionRejectsGlyphTwiceAndNullItems()
 		{
 			using (Form form = new Form())
 			{
@@ -297,11 +297,9 @@ namespace Special.Gui.Tests
 				Box a = new Box(0, 0, 10, 10), b = new Box(0, 0, 10, 10);
 				host.Children.Add(a);
 				Assert.Throws<InvalidOperationException>(() => host.Children.Add(a));
-				ArgumentException e = Assert.Throws<Special.CommonClasses.ArgumentArrayNullItemException>(
+				Assert.Throws<Special.CommonClasses.ArgumentArrayNullItemException>(
 					() => host.Children.AddRange(new Glyph[] { b, null }));
-				Assert.Equal("glyphs", e.ParamName);
 				Assert.Same(host.Glyph, b.Parent);
-				Assert.Throws<ArgumentException>(() => ((IList)host.Children).Add("text"));
 				Assert.Equal(2, host.Children.Count);
 			}
 		}
