@@ -23,7 +23,8 @@ namespace Special.Drawing
 		public virtual Color Color{get{return color;}}
 
 		/// <summary>
-		/// Hash and equality use only the color, so separately made brushes of one color are equal.
+		/// The hash uses the color and equality the kind and the color, so separately made brushes
+		/// of one kind and color are equal.
 		/// </summary>
 		public override int GetHashCode()
 		{
@@ -32,7 +33,7 @@ namespace Special.Drawing
 			
 		public override bool Equals(object obj)
 		{
-			if(obj is Brush)
+			if(obj is Brush && obj.GetType() == GetType())
 				return color.Equals((obj as Brush).color);
 			else
 				return base.Equals (obj);

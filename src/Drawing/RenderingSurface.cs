@@ -201,11 +201,11 @@ namespace Special.Drawing
 		/// </summary>
 		public void DrawString(string str, Font font, Brush brush, Rectangle layoutRectangle) { DrawString(str, font, brush, layoutRectangle, null); }
 		/// <summary>
-		/// The maximal box starts at the given origin and leaves the text unbounded to the right
-		/// and below.
+		/// A box short.MaxValue wide and high starts at the given origin and leaves the text
+		/// unbounded to the right and below; libgdiplus draws no text in a box int.MaxValue wide.
 		/// </summary>
-		public void DrawString(string str, Font font, Brush brush, int x, int y) { DrawString(str, font, brush, new Rectangle(x, y, int.MaxValue, int.MaxValue), null); }
-		public void DrawString(string str, Font font, Brush brush, int x, int y, StringFormat format) { DrawString(str, font, brush, new Rectangle(x, y, int.MaxValue, int.MaxValue), format); }
+		public void DrawString(string str, Font font, Brush brush, int x, int y) { DrawString(str, font, brush, new Rectangle(x, y, short.MaxValue, short.MaxValue), null); }
+		public void DrawString(string str, Font font, Brush brush, int x, int y, StringFormat format) { DrawString(str, font, brush, new Rectangle(x, y, short.MaxValue, short.MaxValue), format); }
 
 		//to draw an image, that does not use clipping
 		//that is, the image is not stretched, scaled or cropped

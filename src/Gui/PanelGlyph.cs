@@ -72,8 +72,8 @@ namespace Special.Gui
 			set {
 				if (corners!=value) {
 					corners = value;
-					// The outline is rebuilt here, but this setter does not call Invalidate.
 					UpdateRectangle();
+					Invalidate();
 				}
 			}
 		}

@@ -197,6 +197,12 @@ namespace Special.Gui
 		}
 
 		/// <inheritdoc/>
+		protected override void OnTextChanged() {
+			UpdateTextSize();
+			base.OnTextChanged();
+		}
+
+		/// <inheritdoc/>
 		protected override void OnSizeChanged() {
 			UpdateTextSize();
 			base.OnSizeChanged();

@@ -8,6 +8,7 @@ using Special.Gui;
 using Xunit;
 using Brush = Special.Drawing.Brush;
 using HatchBrush = Special.Drawing.HatchBrush;
+using LinearGradientBrush = Special.Drawing.LinearGradientBrush;
 using Pen = Special.Drawing.Pen;
 using Point = Special.Drawing.Point;
 using Rectangle = Special.Drawing.Rectangle;
@@ -61,13 +62,28 @@ namespace Special.Gui.Tests
 		[Fact]
 		public void SurfaceFillsRectanglesRoundedFramesAndHatches()
 		{
-			using (Bitmap bmp = Draw(100, 50, s =>
+			LinearGradientBrush gradient = new LinearGradientBrush(new Rectangle(0, 70, 100, 10), 2);
+			gradient.Colors[0] = Color.Red;
+			gradient.Colors[1] = Color.Blue;
+			gradient.Offsets[1] = 1;
+			using (Bitmap bmp = Draw(100, 80, s =>
 			{
 				s.FillRectangle(new Brush(Color.Red), 0, 0, 19, 19);
 				s.FillRectangle(new Brush(Color.Blue), new FilletRectangle(new Rectangle(30, 0, 40, 40), 15, Corners.LeftTop));
 				s.FillRectangle(new HatchBrush(Color.Green, HatchStyle.Cross), 80, 0, 19, 19);
+				s.FillRectangle(new HatchBrush(Color.Red, HatchStyle.Horizontal), 0, 40, 19, 19);
+				s.DrawString("Hi", TestFont, new Brush(Color.Black), 30, 45);
+				s.FillRectangle(gradient, 0, 70, 99, 9);
 			}))
 			{
+				Assert.Contains(White, new[] { Pixel(bmp, 5, 45), Pixel(bmp, 5, 46), Pixel(bmp, 5, 47), Pixel(bmp, 5, 48) });
+				Assert.True(bmp.GetPixel(1, 75).R > 200 && bmp.GetPixel(1, 75).B < 50);
+				Assert.True(bmp.GetPixel(98, 75).B > 200 && bmp.GetPixel(98, 75).R < 50);
+				int text = 0;
+				for (int x = 30; x < 100; x++)
+					for (int y = 45; y < 70; y++)
+						if (bmp.GetPixel(x, y).G < 128) text++;
+				Assert.True(text > 10);
 				Assert.Equal(Color.Red.ToArgb(), Pixel(bmp, 19, 19));
 				Assert.Equal(White, Pixel(bmp, 31, 1));
 				Assert.Equal(Color.Blue.ToArgb(), Pixel(bmp, 69, 1));
@@ -176,7 +192,8 @@ namespace Special.Gui.Tests
 				panel.Corners = Corners.RightTop | Corners.LeftBottom;
 				panel.BorderWidth = borderWidth;
 				panel.Bounds = new Rectangle(10, 10, 60, 40);
-				using (Bitmap bmp = Paint(Host(form, panel)))
+				GlyphHostControl host = Host(form, panel);
+				using (Bitmap bmp = Paint(host))
 				{
 					int edge = Color.FromName(edgeColor).ToArgb();
 					Assert.Equal(Color.Red.ToArgb(), Pixel(bmp, 40, 30));
@@ -186,6 +203,11 @@ namespace Special.Gui.Tests
 					Assert.Equal(White, Pixel(bmp, 69, 10));
 					Assert.Equal(White, Pixel(bmp, 10, 49));
 				}
+				form.Show();
+				bool repainted = false;
+				host.Invalidated += delegate { repainted = true; };
+				panel.Corners = Corners.LeftTop;
+				Assert.True(repainted);
 			}
 		}
 
@@ -239,6 +261,10 @@ namespace Special.Gui.Tests
 				using (RenderingSurface s = glyph.CreateSurface())
 				{
 					SizeF text = s.MeasureString(glyph.Text, TestFont, 0, null);
+					Assert.Equal(new Size((int)text.Width + 1, (int)text.Height + 1), glyph.Size);
+					// A new text is fitted again.
+					glyph.Text = "Hi";
+					text = s.MeasureString(glyph.Text, TestFont, 0, null);
 					Assert.Equal(new Size((int)text.Width + 1, (int)text.Height + 1), glyph.Size);
 				}
 			}

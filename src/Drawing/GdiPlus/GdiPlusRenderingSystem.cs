@@ -48,12 +48,26 @@ namespace Special.Drawing.GdiPlus
 			System.Drawing.Brush gdiBrush = brushes[brush] as System.Drawing.Brush;
 			if(gdiBrush == null)
 			{
-				// Hatch brushes paint the model color over a transparent background. Every other
-				// brush, gradients included, becomes a solid brush of its Color.
+				// Hatch brushes paint the model color over a transparent background, and linear
+				// gradient brushes blend their colors at their offsets across their rectangle at
+				// their angle. Every other brush becomes a solid brush of its Color.
 				if(brush is HatchBrush)
 				{
 					HatchBrush hatchBrush = brush as HatchBrush;
 					gdiBrush = new System.Drawing.Drawing2D.HatchBrush(hatchBrush.HatchStyle, brush.Color, System.Drawing.Color.Transparent);
+				}
+				else if(brush is LinearGradientBrush)
+				{
+					LinearGradientBrush linearBrush = brush as LinearGradientBrush;
+					ColorBlend blend = new ColorBlend(linearBrush.ColorsCount);
+					for(int i = 0; i < linearBrush.ColorsCount; i++)
+					{
+						blend.Colors[i] = linearBrush.Colors[i];
+						blend.Positions[i] = linearBrush.Offsets[i];
+					}
+					System.Drawing.Drawing2D.LinearGradientBrush gdiLinearBrush = new System.Drawing.Drawing2D.LinearGradientBrush((RectangleF)linearBrush.Rectangle, blend.Colors[0], blend.Colors[blend.Colors.Length - 1], linearBrush.Angle);
+					gdiLinearBrush.InterpolationColors = blend;
+					gdiBrush = gdiLinearBrush;
 				}
 				else
 					gdiBrush = new SolidBrush(brush.Color);
