@@ -308,6 +308,7 @@ namespace Special.Gui
 			// Count-1.
 			if (newIndex < 0 || newIndex >= parent.children.Count) throw new ArgumentOutOfRangeException("newIndex", newIndex, string.Format("Value should be in range [0; {0}].", parent.children.Count - 1));
 			parent.children.ChangeGlyphIndex(parent.children.IndexOf(this), newIndex);
+			Invalidate();
 		}
 
 		#endregion
@@ -563,7 +564,7 @@ namespace Special.Gui
 		{
 			// A null glyph means the point is treated as being in screen coordinates. The direct
 			// parent and child cases avoid a round trip through screen space.
-			if (otherGlyph == null) return (Special.Drawing.Point)PointToScreen(otherGlyphPoint);
+			if (otherGlyph == null) return (Special.Drawing.Point)PointToClient(otherGlyphPoint);
 			if (otherGlyph.parent == this) return FromChildPoint(otherGlyph, otherGlyphPoint);
 			if (otherGlyph == parent) return FromParentPoint(otherGlyphPoint);
 			Special.Drawing.Point screenPoint = otherGlyph.PointToScreen(otherGlyphPoint);
@@ -966,8 +967,9 @@ namespace Special.Gui
 			{
 				if (this.Location != value)
 				{
-					// The Location and Size setters skip OnBoundsChanging, so a BoundsChanging
-					// handler cannot cancel them. Only the Bounds setter can be cancelled.
+					// As with Bounds, a BoundsChanging handler that sets Cancel leaves the location
+					// untouched.
+					if (!OnBoundsChanging(new Rectangle(value, bounds.Size))) return;
 					Rectangle oldBounds = bounds;
 					Rectangle oldVirtualBounds = this.VirtualBounds;
 					bounds.Location = value;
@@ -1130,6 +1132,7 @@ namespace Special.Gui
 			{
 				if (this.Size != value)
 				{
+					if (!OnBoundsChanging(new Rectangle(bounds.Location, value))) return;
 					Rectangle oldBounds = bounds;
 					Rectangle oldVirtualBounds = this.VirtualBounds;
 					bounds.Size = value;

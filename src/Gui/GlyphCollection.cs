@@ -86,8 +86,9 @@ namespace Special.Gui
 		protected override void OnInsertComplete( int index, object value )
 		{
 			Glyph glyph = value as Glyph;
-			// The glyph gets its index before Added handlers run, so they can read it.
-			glyph.AcceptIndexChanged( index );
+			// The glyph, and the glyphs after it, get their indexes before Added handlers run, so
+			// they can read them.
+			AcceptIndexesFrom( index );
 
 			if( added != null )
 			{
@@ -137,6 +138,7 @@ namespace Special.Gui
 		}
 		protected override void OnRemoveComplete( int index, object value )
 		{
+			AcceptIndexesFrom( index );
 			if( removed != null )
 			{
 				removed( this, new GlyphEventArgs(value as Glyph) );
@@ -197,11 +199,23 @@ namespace Special.Gui
 			}
 
 			// Works on InnerList rather than List, so the insert and remove hooks here do not run.
-			// Listeners see only ChildOrderChanged, and AcceptIndexChanged is not called.
+			// Listeners see only ChildOrderChanged; the moved glyphs get their new indexes.
 			object glyph = base.InnerList[currentGlyphIndex];
 			base.InnerList.RemoveAt( currentGlyphIndex );
 			base.InnerList.Insert( newGlyphIndex, glyph );
+			AcceptIndexesFrom( Math.Min( currentGlyphIndex, newGlyphIndex ) );
 			OnChildOrderChanged();
+		}
+
+		/// <summary>
+		/// Gives each glyph from the given index on its place in the list as its index.
+		/// </summary>
+		private void AcceptIndexesFrom( int start )
+		{
+			for( int i = start; i < base.InnerList.Count; i++ )
+			{
+				((Glyph)base.InnerList[i]).AcceptIndexChanged( i );
+			}
 		}
 
 		public int IndexOf( Glyph glyph )
@@ -247,6 +261,7 @@ namespace Special.Gui
 
 			base.InnerList.RemoveAt( glyphIndex );
 			base.InnerList.Add( glyph );
+			AcceptIndexesFrom( glyphIndex );
 			OnChildOrderChanged();
 		}
 
@@ -266,6 +281,7 @@ namespace Special.Gui
 
 			base.InnerList.RemoveAt( glyphIndex );
 			base.InnerList.Insert( 0, glyph );
+			AcceptIndexesFrom( 0 );
 			OnChildOrderChanged();
 		}
 

@@ -123,8 +123,8 @@ namespace Special.Gui
 		/// <inheritdoc/>
 		/// <remarks>
 		/// The children are painted with the matrix multiplied into the surface transform, and
-		/// with the clip rectangle taken into internal coordinates; the transform is put back
-		/// after.
+		/// with the clip rectangle and the surface clip taken into internal coordinates; the
+		/// transform is put back after.
 		/// </remarks>
 		protected override void DispatchPaint(RenderingPaintEventArgs e) {
 			// The infinite clip of a whole repaint stays infinite (it would overflow if scaled).
@@ -132,10 +132,15 @@ namespace Special.Gui
 			if (clip != (Rectangle)Special.Drawing.Rectangle.Infinite) clip = FromVisibleRect(clip);
 
 			RenderingSurface surface = e.Surface;
-			surface.MultiplyTransform(matrix);
-			base.DispatchPaint(new RenderingPaintEventArgs(surface, clip));
+			using (Region surfaceClip = surface.Clip)
 			using (Matrix inverse = matrix.Clone()) {
 				inverse.Invert();
+				// The surface clip is set in internal coordinates here: libgdiplus reads it back
+				// wrongly once a scale is multiplied onto a translation.
+				surfaceClip.Transform(inverse);
+				surface.MultiplyTransform(matrix);
+				surface.SetClip(surfaceClip);
+				base.DispatchPaint(new RenderingPaintEventArgs(surface, clip));
 				surface.MultiplyTransform(inverse);
 			}
 		}

@@ -195,11 +195,21 @@ namespace Special.Gui.Tests
 			Assert.Equal(new Special.Drawing.Point(17, 17), box.GetPoint(host.Glyph, new Special.Drawing.Point(65, 75)));
 			Assert.Equal(host.PointToScreen(new Point(30, 40)), box.PointToScreen(Point.Empty));
 			Assert.Equal(new Point(17, 17), box.PointToClient(host.PointToScreen(new Point(65, 75))));
+			Assert.Equal(new Special.Drawing.Point(17, 17), box.GetPoint(null, host.PointToScreen(new Point(65, 75))));
 
 			Rectangle invalidated = Rectangle.Empty;
 			host.Invalidated += delegate(object sender, InvalidateEventArgs e) { invalidated = e.InvalidRect; };
 			box.Invalidate();
 			Assert.Equal(new Rectangle(30, 40, 40, 40), invalidated);
+
+			// A zoomed panel off the host's origin paints its child where the matrix puts it:
+			// (10,10) sized 20x20 shows at (230,140) sized 40x40.
+			TransformationPanel shifted = new TransformationPanel();
+			shifted.Bounds = new Rectangle(200, 100, 100, 100);
+			shifted.Matrix = new Matrix(2, 0, 0, 2, 10, 20);
+			shifted.Children.Add(RedBox(new Rectangle(10, 10, 20, 20)));
+			host.Children.Add(shifted);
+			Assert.Equal(Color.Red.ToArgb(), PaintHost().GetPixel(265, 175).ToArgb());
 		}
 
 		#endregion

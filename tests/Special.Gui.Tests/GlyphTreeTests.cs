@@ -194,6 +194,8 @@ namespace Special.Gui.Tests
 				corner.BoundsChanged += (s, e) => changed++;
 				corner.BoundsChanging += (s, e) => e.Cancel = true;
 				corner.Bounds = new Rectangle(0, 0, 5, 5);
+				corner.Width = 50;
+				corner.Left = 0;
 				Assert.Equal(new Rectangle(250, 120, 20, 10), (Rectangle)corner.Bounds);
 				Assert.Equal(0, changed);
 
@@ -223,18 +225,27 @@ namespace Special.Gui.Tests
 				Assert.Equal(2, c.ChildIndex);
 				IGlyphCollection view = children.FixedView;
 				Assert.False(view is IList);
+				Func<int[]> indexes = () => view.Cast<Glyph>().Select(g => g.ChildIndex).ToArray();
 
 				a.BringToFront();
 				Assert.Equal(new Glyph[] { b, c, a }, view.Cast<Glyph>());
+				Assert.Equal(new[] { 0, 1, 2 }, indexes());
 				a.SendToBack();
+				form.Show();
+				host.Invalid.Clear();
 				b.SetChildIndex(2);
 				Assert.Equal(new Glyph[] { a, c, b }, view.Cast<Glyph>());
+				Assert.Equal(new[] { 0, 1, 2 }, indexes());
+				Assert.Equal(new Rectangle(0, 0, 10, 10), host.Invalid.Single());
 
 				a.Parent = null;
 				Assert.Null(a.Parent);
 				Assert.Equal(-1, a.ChildIndex);
 				Assert.Equal(new Glyph[] { c, b }, view.Cast<Glyph>());
 				Assert.Equal(new[] { "a parent", "added 0", "added 1", "added 2", "order", "order", "order", "a parent", "removed" }, log);
+				Assert.Equal(new[] { 0, 1 }, indexes());
+				((IList)children).Insert(0, a);
+				Assert.Equal(new[] { 0, 1, 2 }, indexes());
 
 				Box owner = new Box(0, 0, 50, 50);
 				Box priv = new Box(0, 0, 5, 5);
