@@ -1510,7 +1510,7 @@ namespace Special.Gui
 			// not against its old size.
 			int deltaWidth = parent.bounds.Width - e.LastVirtualBounds.Width;
 			int deltaHeight = parent.bounds.Height - e.LastVirtualBounds.Height;
-			System.Drawing.Rectangle newBounds = bounds;
+			System.Drawing.Rectangle newBounds = VirtualBounds;
 			// OR-ing the flags in and comparing with the original tests that both flags are
 			// already set. Anchoring to both sides stretches the child, anchoring to one side
 			// shifts or keeps it, and anchoring to neither centres it by moving half the delta.

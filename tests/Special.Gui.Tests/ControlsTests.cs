@@ -161,6 +161,9 @@ namespace Special.Gui.Tests
 			host.Glyph.Input.DispatchMouseMove(Mouse(MouseButtons.None, 100, 60));
 			host.Glyph.Input.DispatchMouseDown(Mouse(MouseButtons.Left, 100, 60));
 			Assert.Equal(1, downs);
+			// A resize of the board leaves the rotated bar, anchored top left, where it is.
+			board.Width = 220;
+			Assert.Equal(new Rectangle(100, 95, 60, 10), (Rectangle)bar.Bounds);
 		}
 
 		[Fact]
@@ -201,6 +204,9 @@ namespace Special.Gui.Tests
 			host.Invalidated += delegate(object sender, InvalidateEventArgs e) { invalidated = e.InvalidRect; };
 			box.Invalidate();
 			Assert.Equal(new Rectangle(30, 40, 40, 40), invalidated);
+			// A resize of the panel leaves the box, anchored top left, where it is.
+			panel.Width = 320;
+			Assert.Equal(new Rectangle(10, 10, 20, 20), (Rectangle)box.Bounds);
 
 			// A zoomed panel off the host's origin paints its child where the matrix puts it:
 			// (10,10) sized 20x20 shows at (230,140) sized 40x40.
