@@ -146,6 +146,18 @@ namespace Special.Gui
 			base.OnRemoveComplete( index, value );
 		}
 
+		/// <summary>
+		/// Clear takes the glyphs out one by one, so each goes through the remove hooks above.
+		/// </summary>
+		protected override void OnClear()
+		{
+			while( Count > 0 )
+			{
+				base.List.RemoveAt( Count - 1 );
+			}
+			base.OnClear();
+		}
+
 		//methods
 
 		public int Add( Glyph glyph )

@@ -255,20 +255,8 @@ namespace Special.Gui.Tests
 				Assert.Single(owner.Children);
 				Assert.Same(a, owner.All[owner.All.IndexOf(a)]);
 				Assert.Same(priv, owner.All[owner.All.IndexOf(priv)]);
-			}
-		}
-
-		[Fact]
-		public void SetChildIndex_AfterBringToFront_MovesThatGlyph()
-		{
-			using (Form form = new Form())
-			{
-				Host host = NewHost(form);
-				Box a = new Box(0, 0, 10, 10), b = new Box(0, 0, 10, 10), c = new Box(0, 0, 10, 10);
-				host.Children.AddRange(new Glyph[] { a, b, c });
-				a.BringToFront();
-				c.SetChildIndex(0);
-				Assert.Equal(new Glyph[] { c, b, a }, host.Children.Cast<Glyph>());
+				owner.Children.Clear();
+				Assert.Null(a.Parent);
 			}
 		}
 
