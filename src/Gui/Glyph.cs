@@ -2533,6 +2533,8 @@ namespace Special.Gui
 		/// <param name="e"></param>
 		protected virtual void OnDragDrop(DragDropEventArgs e)
 		{
+			// A drop ends the hover with no drag leave, so a later drag enters afresh.
+			dragDropHovered = false;
 			DragDropEventHandler dragDrop = eventsList[DragDrop_Key] as DragDropEventHandler;
 			if (dragDrop != null) dragDrop(this, e);
 		}

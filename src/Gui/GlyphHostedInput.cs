@@ -283,8 +283,7 @@ namespace Special.Gui
 			{
 				Drawing.Point point = new Drawing.Point(e.X, e.Y);
 				return host.DispatcherInternal.DispatchDragOver(new DragDropEventArgs(
-					currentDragDropData, (Drawing.Point)host.ParentControl.PointToClient((System.Drawing.Point)point),
-					allowedDropEffects));
+					currentDragDropData, point, allowedDropEffects));
 			}
 
 			if (CurrentCapture != null)

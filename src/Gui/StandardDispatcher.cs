@@ -320,7 +320,7 @@ namespace Special.Gui
 					}
 				}
 
-				ownerGlyph.ReceiveMouseLeave(ea);
+				if (ownerGlyph.MouseHovered) ownerGlyph.ReceiveMouseLeave(ea);
 				// Returning false after a leave tells the parent this glyph no longer holds the
 				// mouse.
 				return false;
@@ -340,8 +340,8 @@ namespace Special.Gui
 
 			// if we've found it...
 			if (handled2) {
-				// A child now owns the mouse, so the owner itself gets a leave.
-				ownerGlyph.ReceiveMouseLeave(e);
+				// A child now owns the mouse, so the owner itself gets a leave if it was hovered.
+				if (ownerGlyph.MouseHovered) ownerGlyph.ReceiveMouseLeave(e);
 				// The loop starts below the handling child; glyphs above it already failed the
 				// move test in the search loop.
 				index--;
@@ -354,7 +354,7 @@ namespace Special.Gui
 				return true;
 			}
 			else {
-				ownerGlyph.ReceiveMouseEnter(ea);
+				if (!ownerGlyph.MouseHovered) ownerGlyph.ReceiveMouseEnter(ea);
 				return ownerGlyph.ReceiveMouseMove(ea);
 			}
 
@@ -379,7 +379,7 @@ namespace Special.Gui
 
 			// Leave reaches a glyph before its descendants, and a descendant not marked as holding
 			// the mouse is skipped along with its subtree.
-			glyph.ReceiveMouseLeave(ea);
+			if (glyph.MouseHovered) glyph.ReceiveMouseLeave(ea);
 
 			// and all of its children as well.
 			for (int i = glyph.AllChildrenInternal.Count-1; i >= 0; i--) {
@@ -610,6 +610,8 @@ namespace Special.Gui
 			// check for the mouse leaving the collection.
 			if (!ownerGlyph.ContainsParentPoint(hostPoint)) {
 				// Obviously now it does not contain the mouse, so it's leaving.
+				// containsMouse stays set, as the mouse path still has to close a mouse hover;
+				// DragDropHovered makes the drag leave come once.
 				for (int i = RecepientGlyphs.Count-1; i >=0 ; i--) {
 					// Send leave event only to those that contain the mouse.
 					if (RecepientGlyphs[i].ContainsMouse) {
@@ -619,7 +621,7 @@ namespace Special.Gui
 					}
 				}
 
-				ownerGlyph.ReceiveDragLeave(ea);
+				if (ownerGlyph.DragDropHovered) ownerGlyph.ReceiveDragLeave(ea);
 				e.Effect = ea.Effect;
 				return false;
 			}
@@ -638,9 +640,9 @@ namespace Special.Gui
 
 			// if we've found it...
 			if (handled2) {
-				ownerGlyph.ReceiveDragLeave(e);
-				// Glyphs below the handling child get a drag leave, each one and its whole
-				// subtree.
+				if (ownerGlyph.DragDropHovered) ownerGlyph.ReceiveDragLeave(e);
+				// Glyphs below the handling child get a drag leave if still hovered, each one and
+				// its whole subtree.
 				index--;
 				// send leave events to all the children glyphs, that do not contain the mouse
 				// and are leaving, so that we have all of them clean.
@@ -652,7 +654,7 @@ namespace Special.Gui
 				return true;
 			}
 			else {
-				ownerGlyph.ReceiveDragEnter(ea);
+				if (!ownerGlyph.DragDropHovered) ownerGlyph.ReceiveDragEnter(ea);
 				bool handled3 = ownerGlyph.ReceiveDragOver(ea);
 				e.Effect = ea.Effect;
 				return handled3;
@@ -680,7 +682,7 @@ namespace Special.Gui
 
 			// The parent gets the leave before its descendants, each with coordinates converted
 			// from the previous level.
-			glyph.ReceiveDragLeave(ea);
+			if (glyph.DragDropHovered) glyph.ReceiveDragLeave(ea);
 
 			// and all of its children as well.
 			for (int i = glyph.AllChildrenInternal.Count-1; i >= 0; i--) {

@@ -272,7 +272,7 @@ namespace Special.Gui.Tests
 		[Fact]
 		public void DataDraggedIntoHostReachesOnlyGlyphWithAllowDragDrop()
 		{
-			using (Form form = NewForm(0, 0))
+			using (Form form = NewForm(100, 50))
 			{
 				GlyphHostControl host = new GlyphHostControl { Bounds = new Rectangle(0, 0, 200, 100) };
 				form.Controls.Add(host);
@@ -280,12 +280,15 @@ namespace Special.Gui.Tests
 				Glyph deaf = new Glyph { Bounds = new Rectangle(100, 10, 50, 40) };
 				host.Children.Add(target);
 				host.Children.Add(deaf);
+				Glyph top = new Glyph { Bounds = new Rectangle(60, 10, 40, 40), AllowDragDrop = true };
+				host.Children.Add(top);
 				List<string> log = new List<string>();
-				foreach (Glyph glyph in new[] { target, deaf })
+				foreach (Glyph glyph in new[] { target, deaf, top })
 				{
-					string name = glyph == target ? "target" : "deaf";
+					string name = glyph == target ? "target" : glyph == deaf ? "deaf" : "top";
 					glyph.DragEnter += (s, e) => { log.Add(name + " enter " + e.Point.X + "," + e.Point.Y); e.Effect = DragDropEffects.Copy; };
 					glyph.DragOver += (s, e) => log.Add(name + " over " + e.Point.X + "," + e.Point.Y);
+					glyph.DragLeave += (s, e) => log.Add(name + " leave");
 					glyph.DragDrop += (s, e) => log.Add(name + " drop " + e.Point.X + "," + e.Point.Y + " " + e.Data.GetData(typeof(string)) + " " + e.Data.GetSimpleData());
 				}
 				DataObject data = new DataObject(DataFormats.Text, "hello");
@@ -302,6 +305,12 @@ namespace Special.Gui.Tests
 				DragEventArgs over = drag(30, 20);
 				drop.OnDragOver(over);
 				drop.OnDragOver(drag(40, 30));
+				// A mouse move while the drag runs is a drag-over at its own client point (the form sits
+				// off the screen origin, so client and screen points differ).
+				host.Glyph.Input.DispatchMouseMove(new MouseEventArgs(MouseButtons.Left, 0, 45, 35, 0));
+				drop.OnDragOver(drag(90, 30));
+				drop.OnDragOver(drag(95, 30));
+				drop.OnDragOver(drag(40, 30));
 				drop.OnDragDrop(drag(40, 30));
 				drop.OnDragEnter(drag(120, 20));
 				drop.OnDragOver(drag(130, 30));
@@ -309,10 +318,10 @@ namespace Special.Gui.Tests
 
 				Assert.Equal(DragDropEffects.None, enter.Effect);
 				Assert.Equal(DragDropEffects.Copy, over.Effect);
-				Assert.Equal(new[] { "target enter 10,10", "target over 10,10" }, log.Take(2));
-				Assert.Contains("target over 20,20", log);
-				Assert.Equal("target drop 20,20 hello hello", log.Last());
-				Assert.DoesNotContain(log, entry => entry.StartsWith("deaf"));
+				// Enter and leave come once per transition, and a drop ends the hover: no leave later.
+				Assert.Equal(new[] { "target enter 10,10", "target over 10,10", "target over 20,20", "target over 25,25",
+					"top enter 30,20", "top over 30,20", "target leave", "top over 35,20",
+					"top leave", "target enter 20,20", "target over 20,20", "target drop 20,20 hello hello" }, log);
 			}
 		}
 

@@ -103,10 +103,13 @@ namespace Special.Gui.Tests
 				List<string> log = new List<string>();
 				Box a = new Box(10, 10, 80, 40);
 				Box b = new Box(50, 10, 80, 40) { Cursor = Cursors.Hand };
+				Box d = new Box(40, 20, 20, 20);
 				Watch(a, "A", log);
 				Watch(b, "B", log);
+				Watch(d, "D", log);
 				host.Children.Add(a);
 				host.Children.Add(b);
+				b.Children.Add(d);
 
 				input.DispatchMouseMove(M(20, 20));
 				Assert.Same(Cursors.Arrow, host.Cursor);
@@ -119,11 +122,16 @@ namespace Special.Gui.Tests
 				input.DispatchMouseUp(M(60, 20, MouseButtons.Left));
 				Assert.Null(input.CurrentCapture);
 				input.DispatchClick(new MouseEventArgs(MouseButtons.None, 1, 60, 20, 0));
+				// into B's child D, on inside it, then out of all: one enter and one leave each
+				input.DispatchMouseMove(M(95, 35));
+				input.DispatchMouseMove(M(96, 36));
+				input.DispatchMouseMove(M(195, 95));
 
 				Assert.Equal(new[] {
 					"A:enter", "A:move 10,10",
 					"B:enter", "B:move 10,10", "A:leave",
-					"B:down", "B:move 100,70", "B:move 10,10", "B:up 10,10", "B:click" }, log);
+					"B:down", "B:move 100,70", "B:move 10,10", "B:up 10,10", "B:click",
+					"D:enter", "D:move 5,5", "B:leave", "D:move 6,6", "D:leave" }, log);
 			}
 		}
 
