@@ -558,15 +558,13 @@ namespace Special.Gui
 				// Just send leave events to contained glyphs.
 				if(containsMouse) {
 					// While no drag is active on the owner's input, an earlier hover is closed out
-					// by sending leave to the children holding the mouse, then to the owner.
+					// by sending leave to the children holding the mouse and their hovered
+					// descendants, then to the owner if it was hovered.
 					for (int i = RecepientGlyphs.Count-1; i >=0 ; i--) {
-						// Send leave event only to those that contain the mouse.
-						if (RecepientGlyphs[i].ContainsMouse) {
-							RecepientGlyphs[i].ReceiveDragLeave(ea);
-						}
+						DispatchDragLeave(RecepientGlyphs[i], ea);
 					}
 
-					return ownerGlyph.ReceiveDragLeave(ea);
+					return ownerGlyph.DragDropHovered && ownerGlyph.ReceiveDragLeave(ea);
 				}
 				return false;
 			}

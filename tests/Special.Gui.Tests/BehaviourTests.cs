@@ -315,6 +315,9 @@ namespace Special.Gui.Tests
 				drop.OnDragEnter(drag(120, 20));
 				drop.OnDragOver(drag(130, 30));
 				drop.OnDragDrop(drag(130, 30));
+				// A drag that only crosses empty space and leaves the host gives no glyph a leave.
+				drop.OnDragEnter(drag(180, 80));
+				drop.OnDragLeave(EventArgs.Empty);
 
 				Assert.Equal(DragDropEffects.None, enter.Effect);
 				Assert.Equal(DragDropEffects.Copy, over.Effect);
