@@ -2092,6 +2092,9 @@ namespace Special.Gui
 		#pragma warning disable 1591
 		internal void ReceiveMouseEnter(MouseEventArgs e)
 		{
+			// Enter and leave come once per transition: only to a glyph not hovered yet, and
+			// only from one that is.
+			if (mouseHovered) return;
 			if (!visible) return;
 			if (!Enabled) return;
 
@@ -2132,6 +2135,7 @@ namespace Special.Gui
 
 		internal void ReceiveMouseLeave(MouseEventArgs e)
 		{
+			if (!mouseHovered) return;
 			if (!visible) return;
 			if (!Enabled) return;
 
@@ -2463,6 +2467,8 @@ namespace Special.Gui
 		#pragma warning disable 1591
 		internal bool ReceiveDragEnter(DragDropEventArgs e)
 		{
+			// As with the mouse, drag enter and leave come once per transition.
+			if (dragDropHovered) return false;
 			if (!visible || !Enabled) return false;
 			if (mouseTransparent || !allowDragDrop) return false;
 			OnDragEnter(e);
@@ -2554,6 +2560,7 @@ namespace Special.Gui
 		#pragma warning disable 1591
 		internal bool ReceiveDragLeave(EventArgs e)
 		{
+			if (!dragDropHovered) return false;
 			if (!visible || !Enabled) return false;
 			if (mouseTransparent || !allowDragDrop) return false;
 			OnDragLeave(e);

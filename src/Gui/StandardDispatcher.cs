@@ -320,7 +320,7 @@ namespace Special.Gui
 					}
 				}
 
-				if (ownerGlyph.MouseHovered) ownerGlyph.ReceiveMouseLeave(ea);
+				ownerGlyph.ReceiveMouseLeave(ea);
 				// Returning false after a leave tells the parent this glyph no longer holds the
 				// mouse.
 				return false;
@@ -340,8 +340,8 @@ namespace Special.Gui
 
 			// if we've found it...
 			if (handled2) {
-				// A child now owns the mouse, so the owner itself gets a leave if it was hovered.
-				if (ownerGlyph.MouseHovered) ownerGlyph.ReceiveMouseLeave(e);
+				// A child now owns the mouse, so the owner itself gets a leave.
+				ownerGlyph.ReceiveMouseLeave(e);
 				// The loop starts below the handling child; glyphs above it already failed the
 				// move test in the search loop.
 				index--;
@@ -354,7 +354,7 @@ namespace Special.Gui
 				return true;
 			}
 			else {
-				if (!ownerGlyph.MouseHovered) ownerGlyph.ReceiveMouseEnter(ea);
+				ownerGlyph.ReceiveMouseEnter(ea);
 				return ownerGlyph.ReceiveMouseMove(ea);
 			}
 
@@ -379,7 +379,7 @@ namespace Special.Gui
 
 			// Leave reaches a glyph before its descendants, and a descendant not marked as holding
 			// the mouse is skipped along with its subtree.
-			if (glyph.MouseHovered) glyph.ReceiveMouseLeave(ea);
+			glyph.ReceiveMouseLeave(ea);
 
 			// and all of its children as well.
 			for (int i = glyph.AllChildrenInternal.Count-1; i >= 0; i--) {
@@ -564,7 +564,7 @@ namespace Special.Gui
 						DispatchDragLeave(RecepientGlyphs[i], ea);
 					}
 
-					return ownerGlyph.DragDropHovered && ownerGlyph.ReceiveDragLeave(ea);
+					return ownerGlyph.ReceiveDragLeave(ea);
 				}
 				return false;
 			}
@@ -619,7 +619,7 @@ namespace Special.Gui
 					}
 				}
 
-				if (ownerGlyph.DragDropHovered) ownerGlyph.ReceiveDragLeave(ea);
+				ownerGlyph.ReceiveDragLeave(ea);
 				e.Effect = ea.Effect;
 				return false;
 			}
@@ -638,9 +638,9 @@ namespace Special.Gui
 
 			// if we've found it...
 			if (handled2) {
-				if (ownerGlyph.DragDropHovered) ownerGlyph.ReceiveDragLeave(e);
-				// Glyphs below the handling child get a drag leave if still hovered, each one and
-				// its whole subtree.
+				ownerGlyph.ReceiveDragLeave(e);
+				// Glyphs below the handling child get a drag leave, each one and its whole
+				// subtree.
 				index--;
 				// send leave events to all the children glyphs, that do not contain the mouse
 				// and are leaving, so that we have all of them clean.
@@ -652,7 +652,7 @@ namespace Special.Gui
 				return true;
 			}
 			else {
-				if (!ownerGlyph.DragDropHovered) ownerGlyph.ReceiveDragEnter(ea);
+				ownerGlyph.ReceiveDragEnter(ea);
 				bool handled3 = ownerGlyph.ReceiveDragOver(ea);
 				e.Effect = ea.Effect;
 				return handled3;
@@ -680,7 +680,7 @@ namespace Special.Gui
 
 			// The parent gets the leave before its descendants, each with coordinates converted
 			// from the previous level.
-			if (glyph.DragDropHovered) glyph.ReceiveDragLeave(ea);
+			glyph.ReceiveDragLeave(ea);
 
 			// and all of its children as well.
 			for (int i = glyph.AllChildrenInternal.Count-1; i >= 0; i--) {
