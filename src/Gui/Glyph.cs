@@ -1670,9 +1670,7 @@ namespace Special.Gui
 		{
 			get
 			{
-				// Only the direct parent's own flag is checked, not the parent's Enabled property,
-				// so a glyph two levels below a disabled glyph still reports itself enabled.
-				if (Parent != null && !Parent.enabled) return false;
+				if (Parent != null && !Parent.Enabled) return false;
 				return enabled;
 			}
 			set

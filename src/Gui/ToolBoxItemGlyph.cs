@@ -75,6 +75,7 @@ namespace Special.Gui
 				if (selected != value)
 				{
 					selected = value;
+					Invalidate();
 					OnSelectedChanged();
 				}
 			}
@@ -102,6 +103,28 @@ namespace Special.Gui
 		{
 			Selected = false;
 			base.OnLostFocus();
+		}
+
+		#endregion
+
+		#region Rendering
+
+		/// <summary>
+		/// Draws the text at the left, centred vertically; a selected row is filled in the
+		/// highlight colour, with its text in the highlight text colour.
+		/// </summary>
+		protected override void Render(RenderingPaintEventArgs e)
+		{
+			System.Drawing.Color textColor = ForeColor;
+			if (selected)
+			{
+				e.Surface.FillRectangle(new Brush(System.Drawing.SystemColors.Highlight), ClientRectangle);
+				textColor = System.Drawing.SystemColors.HighlightText;
+			}
+			using (System.Drawing.StringFormat format = Alignment.GetStringFormat(System.Drawing.ContentAlignment.MiddleLeft))
+			{
+				e.Surface.DrawString(Text, Font, new Brush(textColor), ClientRectangle, format);
+			}
 		}
 
 		#endregion

@@ -309,6 +309,13 @@ namespace Special.Gui.Tests
 			ClickAt(50, 55);
 			Assert.True(item2.Glyph.Selected);
 			Assert.False(item1.Glyph.Selected);
+
+			// Each row shows its text; only the selected row is filled in the highlight colour.
+			bitmap = PaintHost();
+			Rectangle row1 = new Rectangle(0, 22, 150, 25);
+			Assert.True(CountPixels(bitmap, row1, c => IsNear(c, Color.Black)) > 0);
+			Assert.Equal(0, CountPixels(bitmap, row1, c => IsNear(c, SystemColors.Highlight)));
+			Assert.True(IsNear(bitmap.GetPixel(140, 60), SystemColors.Highlight));
 		}
 
 		#endregion

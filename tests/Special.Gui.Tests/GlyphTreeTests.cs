@@ -165,6 +165,17 @@ namespace Special.Gui.Tests
 				Assert.Same(f2, input.CurrentFocused);
 				Assert.False(f1.Focused);
 
+				// Two levels below a disabled glyph a focusable glyph is disabled too: Tab does not focus it.
+				Box outer = new Box(0, 60, 100, 40) { Enabled = false };
+				Box middle = new Box(0, 0, 100, 40);
+				Box nested = new Box(10, 10, 20, 20) { Focusable = true };
+				middle.Children.Add(nested);
+				outer.Children.Add(middle);
+				host.Children.Add(outer);
+				Assert.False(nested.Enabled);
+				input.DispatchKeyUp(new KeyEventArgs(Keys.Tab));
+				Assert.False(nested.Focused);
+
 				int changes = 0;
 				input.ModifierKeysChanged += (s, e) => changes++;
 				input.DispatchKeyDown(new KeyEventArgs(Keys.ShiftKey | Keys.Shift));
