@@ -166,7 +166,7 @@ namespace Special.Gui
 		/// Updates text size in the case when it is needed by current settings.
 		/// </summary>
 		protected void UpdateTextSize() {
-			if (sizeMode==TextSizeMode.ToFitGliph) {
+			if (sizeMode==TextSizeMode.ToFitGliph && HasInput) {
 				using (RenderingSurface surface = CreateSurface()) {
 					// One pixel is taken off each side of the size before fitting, to match the +1
 					// added in GetSizeToFitFont.

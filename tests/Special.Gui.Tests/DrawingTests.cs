@@ -295,6 +295,27 @@ namespace Special.Gui.Tests
 		}
 
 		[Fact]
+		public void ToFitGliphLabelSetUpBeforeHostingFitsOnceAddedAndLeavesWithoutThrow()
+		{
+			using (Form form = new Form())
+			{
+				TextGlyph glyph = Label("Hi");
+				glyph.Bounds = new Rectangle(0, 0, 120, 60);
+				// Without input there is nothing to measure with, so the font is kept.
+				glyph.SizeMode = TextSizeMode.ToFitGliph;
+				Assert.Same(TestFont, glyph.Font);
+
+				GlyphHostControl host = Host(form, glyph);
+				Font fitted = glyph.Font;
+				Assert.True(fitted.Size > TestFont.Size);
+
+				host.Children.Remove(glyph);
+				glyph.Text = "Hello";
+				Assert.Same(fitted, glyph.Font);
+			}
+		}
+
+		[Fact]
 		public void HitTestByPointGivesCharacterAndHalf()
 		{
 			using (Form form = new Form())
