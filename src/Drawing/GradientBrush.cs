@@ -33,10 +33,10 @@ namespace Special.Drawing
 			
 			// Null only on the first call, from the constructor.
 			if(this.colors != null)
-				this.colors.CopyTo(colors, 0);
+				Array.Copy(this.colors, colors, Math.Min(this.colors.Length, gradientColorsCount));
 
 			if(this.offsets != null)
-				this.offsets.CopyTo(offsets, 0);
+				Array.Copy(this.offsets, offsets, Math.Min(this.offsets.Length, gradientColorsCount));
 			
 			this.colors = colors;
 			this.offsets = offsets;
@@ -105,9 +105,12 @@ namespace Special.Drawing
 			return gradientColors.GetHashCode();
 		}
 
+		/// <summary>
+		/// A gradient is equal only to itself, as its hash is its own.
+		/// </summary>
 		public override bool Equals(object obj)
 		{
-			return base.Equals (obj);
+			return ReferenceEquals(this, obj);
 		}
 
 	}

@@ -62,10 +62,13 @@ namespace Special.Gui.Tests
 		[Fact]
 		public void SurfaceFillsRectanglesRoundedFramesAndHatches()
 		{
-			LinearGradientBrush gradient = new LinearGradientBrush(new Rectangle(0, 70, 100, 10), 2);
+			LinearGradientBrush gradient = new LinearGradientBrush(new Rectangle(0, 70, 100, 10), 3);
 			gradient.Colors[0] = Color.Red;
 			gradient.Colors[1] = Color.Blue;
 			gradient.Offsets[1] = 1;
+			gradient.Colors[2] = Color.Green;
+			// Fewer colors keep the leading ones and drop the tail.
+			gradient.ColorsCount = 2;
 			using (Bitmap bmp = Draw(100, 80, s =>
 			{
 				s.FillRectangle(new Brush(Color.Red), 0, 0, 19, 19);
