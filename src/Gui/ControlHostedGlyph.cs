@@ -52,8 +52,7 @@ namespace Special.Gui
 
 		protected override void OnGotFocus()
 		{
-			// Throws when no parent control is set.
-			parentControl.Focus();
+			if (parentControl != null) parentControl.Focus();
 			base.OnGotFocus();
 		}
 

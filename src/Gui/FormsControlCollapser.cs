@@ -91,7 +91,8 @@ namespace Special.Gui {
                 if (collapsedBounds != value) {
                     collapsedBounds = value;
                     if (controlCollapsed) {
-                        Collapse();
+                        keepState = true;
+                        animatedResizer.BeginResize(controlWrapper, collapsedBounds);
                     }
                 }
             }
@@ -106,7 +107,8 @@ namespace Special.Gui {
                 if (expandedBounds != value) {
                     expandedBounds = value;
                     if (!controlCollapsed) {
-                        Expand();
+                        keepState = true;
+                        animatedResizer.BeginResize(controlWrapper, expandedBounds);
                     }
                 }
             }
@@ -129,8 +131,14 @@ namespace Special.Gui {
         /// <summary>
         /// The state is read before the flip, so a collapsed control raises Expanding. After the
         /// flip, ControlCollapsed already reports the target state while the animation is running.
+        /// An animation to new bounds of the current state is turned first, so it raises that
+        /// state's events and keeps the state.
         /// </summary>
         private void animatedResizer_AnimationStarts(object sender, EventArgs e) {
+            if (keepState) {
+                keepState = false;
+                controlCollapsed = !controlCollapsed;
+            }
             if (controlCollapsed) {
                 if (Expanding != null) {
                     Expanding(this, EventArgs.Empty);
@@ -198,6 +206,8 @@ namespace Special.Gui {
 
         private System.Windows.Forms.Control control;
         private bool controlCollapsed;
+        // Set by the bounds setters for an animation that keeps the state.
+        private bool keepState;
         private Rectangle collapsedBounds;
         private Rectangle expandedBounds;
         private IBoundedObject controlWrapper;

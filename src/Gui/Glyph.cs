@@ -1505,11 +1505,10 @@ namespace Special.Gui
 
 		private void ArrangeDueToAnchors(BoundsChangedEventArgs e)
 		{
-			// The delta uses the parent's new size against the parent's previous virtual bounds,
-			// so for a rotated or transformed parent it is measured against its bounding box and
-			// not against its old size.
-			int deltaWidth = parent.bounds.Width - e.LastVirtualBounds.Width;
-			int deltaHeight = parent.bounds.Height - e.LastVirtualBounds.Height;
+			// The delta is the parent's new size against its old size, so a rotated or
+			// transformed parent that only moves gives none.
+			int deltaWidth = parent.bounds.Width - e.LastBounds.Width;
+			int deltaHeight = parent.bounds.Height - e.LastBounds.Height;
 			System.Drawing.Rectangle newBounds = VirtualBounds;
 			// OR-ing the flags in and comparing with the original tests that both flags are
 			// already set. Anchoring to both sides stretches the child, anchoring to one side
@@ -2380,9 +2379,7 @@ namespace Special.Gui
 		#pragma warning disable 1591
 		internal void ReceivePreviewDoubleClick(MouseEventArgs e)
 		{
-			// Preview double-click goes directly to ReceiveDoubleClick, and PreviewDoubleClick is
-			// never called from here.
-			ReceiveDoubleClick(e);
+			PreviewDoubleClick(e);
 		}
 		#pragma warning restore 1591
 
@@ -2797,7 +2794,7 @@ namespace Special.Gui
 		/// Base version always returns true.
 		/// </summary>
 		/// <param name="e"></param>
-		protected bool PreviewKeyPress(KeyPressEventArgs e)
+		protected virtual bool PreviewKeyPress(KeyPressEventArgs e)
 		{
 			return true;
 		}
@@ -2807,8 +2804,7 @@ namespace Special.Gui
 		{
 			if (!enabled) return !keyTransparent;
 
-			// PreviewKeyPress is not virtual and always returns true, so this path always reaches
-			// OnKeyPress.
+			// An override of PreviewKeyPress that returns false keeps the key press from OnKeyPress.
 			if (!PreviewKeyPress(e)) return false;
 
 			OnKeyPress(e);
@@ -2848,9 +2844,9 @@ namespace Special.Gui
 			// here.
 			if (e.Glyph.parent != this)
 			{
-				// This removes the glyph only from the old parent's public children, so a glyph
-				// that is a private child of its old parent stays in that list.
-				if (e.Glyph.parent != null) e.Glyph.parent.Children.Remove(e.Glyph);
+				// The glyph leaves whichever list of its old parent holds it, public or private.
+				if (e.Glyph.parent != null && e.Glyph.parent.children.Contains(e.Glyph)) e.Glyph.parent.Children.Remove(e.Glyph);
+				if (e.Glyph.parent != null) e.Glyph.parent.privateChildren.Remove(e.Glyph);
 				e.Glyph.OnParentChanging(this);
 				Glyph oldParent = e.Glyph.parent;
 				e.Glyph.parent = this;

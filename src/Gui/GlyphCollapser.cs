@@ -93,6 +93,7 @@ namespace Special.Gui {
                         collapsedBounds = value;
                         if ((this.glyph != null) && glyphCollapsed) {
                             if (animationEnabled) {
+                                keepState = true;
                                 animatedResizer.BeginResize(glyph, collapsedBounds);
                             } else {
                                 glyph.Bounds = (Special.Drawing.Rectangle)collapsedBounds;
@@ -114,6 +115,7 @@ namespace Special.Gui {
                         expandedBounds = value;
                         if ((this.glyph != null) && !glyphCollapsed) {
                             if (animationEnabled) {
+                                keepState = true;
                                 animatedResizer.BeginResize(glyph, expandedBounds);
                             } else {
                                 glyph.Bounds = (Special.Drawing.Rectangle)expandedBounds;    
@@ -140,9 +142,14 @@ namespace Special.Gui {
 
         /// <summary>
         /// The state flips at animation start, so GlyphCollapsed reports the target state during
-        /// the animation.
+        /// the animation. An animation to new bounds of the current state is turned first, so it
+        /// raises that state's events and keeps the state.
         /// </summary>
         private void animatedResizer_AnimationStarts(object sender, EventArgs e) {
+            if (keepState) {
+                keepState = false;
+                glyphCollapsed = !glyphCollapsed;
+            }
             if (glyphCollapsed) {
                 if (Expanding != null) {
                     Expanding(this, EventArgs.Empty);
@@ -210,6 +217,8 @@ namespace Special.Gui {
 
         private Glyph glyph;
         private bool glyphCollapsed;
+        // Set by the bounds setters for an animation that keeps the state.
+        private bool keepState;
         private Rectangle collapsedBounds;
         private Rectangle expandedBounds;
         private bool animationEnabled;

@@ -156,13 +156,14 @@ namespace Special.Gui
 				Drawing.Point point = new Drawing.Point(e.X, e.Y);
 				host.DispatcherInternal.DispatchDragDrop(new DragDropEventArgs(currentDragDropData, 
 					(Drawing.Point)host.ParentControl.PointToClient((System.Drawing.Point)point), allowedDropEffects));
-				// Data and capture are cleared only on success; if a glyph throws, the exception
-				// is kept for CheckForDragDropExceptions and then thrown on.
 				currentDragDropData = null;
 				SetCapture(null);
 			}
 			catch (Exception ex)
 			{
+				// If a glyph throws, the drag ends all the same, and the exception is kept for
+				// CheckForDragDropExceptions and then thrown on.
+				currentDragDropData = null;
 				dragDropException = ex;
 				throw;
 			}

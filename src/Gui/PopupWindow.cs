@@ -73,12 +73,14 @@ namespace Special.Gui {
 
         /// <summary>
         /// The popup takes the caller's width, and its height stays the content's height. With an
-        /// empty caller size the width becomes 0. If the popup would cross the primary screen's
+        /// empty caller size the width stays as it is. If the popup would cross the primary screen's
         /// right edge, it is right-aligned with the caller; if it would cross the bottom edge, it
-        /// is moved above the caller.
+        /// is moved above the caller. A closed popup shows its content again.
         /// </summary>
         public void Show(System.Windows.Forms.Form parentForm, System.Drawing.Point location, System.Drawing.Size callerSize) {
-            this.Width = callerSize.Width;
+            if (!callerSize.IsEmpty) this.Width = callerSize.Width;
+            closed = false;
+            content.Parent = this;
             shadow.Size = this.Size;
             if (location.X + this.Width > Screen.PrimaryScreen.Bounds.Width) {
                 location.X = location.X + callerSize.Width - this.Width;
@@ -133,9 +135,8 @@ namespace Special.Gui {
         
         /// <summary>
         /// Idempotent: the closed flag makes repeated calls from deactivate, lost focus, leave and
-        /// mouse messages do nothing after the first. It is never reset, so a shown-then-closed
-        /// instance stays closed for DoClose purposes. Detaching the content lets the caller reuse
-        /// that control.
+        /// mouse messages do nothing after the first, until Show resets it. Detaching the content
+        /// lets the caller reuse that control.
         /// </summary>
         protected void DoClose() {
             if (closed) return;
@@ -168,6 +169,12 @@ namespace Special.Gui {
 
         private void mouseListener_MessageComes(object sender, Message msg) {
             DoClose();
+        }
+
+        protected override void Dispose(bool disposing) {
+            // The listener started in the constructor goes with the popup.
+            if (disposing) Application.RemoveMessageFilter(mouseListener);
+            base.Dispose(disposing);
         }
     }
 

@@ -30,7 +30,7 @@ namespace Special.Gui
 		/// Every group is first reset to header height, then the selected one grows by whatever
 		/// space remains.
 		/// </summary>
-		protected void ArrangeGroups()
+		protected internal void ArrangeGroups()
 		{
 			int heigth = 0;
 
@@ -57,13 +57,15 @@ namespace Special.Gui
 		}
 
 		/// <summary>
-		/// No re-arrange runs here, so remaining groups keep their sizes until the next size or
-		/// selection change.
+		/// A removed selected group is no longer selected, and the remaining groups are stacked
+		/// again.
 		/// </summary>
 		private void RemoveGroup(ToolBoxGroup group)
 		{
 			group.GroupGlyphInternal.Click -= new EventHandler(GroupGlyphInternal_Click);
 			PrivateChildren.Remove(group.GroupGlyphInternal);
+			if (selectedGroup == group) selectedGroup = null;
+			ArrangeGroups();
 		}
 
 		#endregion
@@ -141,10 +143,17 @@ namespace Special.Gui
 				base.OnRemoveComplete(index, value);
 			}
 
+			protected override void OnClear()
+			{
+				// Each group leaves through RemoveGroup, so its click handler goes and a selected
+				// group is no longer selected.
+				foreach (ToolBoxGroup toolboxGroup in List)
+					toolbox.RemoveGroup(toolboxGroup);
+				base.OnClear();
+			}
+
 			protected override void OnClearComplete()
 			{
-				// Clears all private children of the toolbox at once, and selectedGroup is left
-				// unchanged.
 				toolbox.PrivateChildren.Clear();
 				base.OnClearComplete();
 			}

@@ -134,10 +134,18 @@ namespace Special.Gui
 
 		#region Image
 
+		/// <summary>
+		/// A new image lays the header out again, and the tool box stacks its groups again.
+		/// </summary>
 		public IImageRenderer Image
 		{
 			get { return imageGlyph.Image; }
-			set { imageGlyph.Image = value; }
+			set
+			{
+				imageGlyph.Image = value;
+				ArrangeGlyphes();
+				if (ToolBox != null) ToolBox.ArrangeGroups();
+			}
 		}
 
 		#endregion

@@ -129,10 +129,21 @@ namespace Special.Gui.Tests
 				Assert.Equal(new Rectangle(10, 10, 100, 20), (Rectangle)glyph.Bounds);
 				Assert.True(collapser.GlyphCollapsed);
 
+				// New bounds of the state the glyph is in take it there, animated, in that state.
+				collapser.AnimationEnabled = true;
+				collapser.CollapsedBounds = new Rectangle(10, 10, 100, 30);
+				Assert.True(PumpUntil(() => log.Count == 4));
+				Assert.Equal(new Rectangle(10, 10, 100, 30), (Rectangle)glyph.Bounds);
+				Assert.True(collapser.GlyphCollapsed);
+
 				collapser.Expand();
 				Assert.True(PumpUntil(() => log.Contains("expanded")));
 				Assert.Equal(new Rectangle(10, 10, 100, 80), (Rectangle)glyph.Bounds);
-				Assert.Equal(new[] { "collapsing", "collapsed", "expanding", "expanded" }, log);
+				collapser.ExpandedBounds = new Rectangle(10, 10, 100, 60);
+				Assert.True(PumpUntil(() => log.Count == 8));
+				Assert.Equal(new Rectangle(10, 10, 100, 60), (Rectangle)glyph.Bounds);
+				Assert.False(collapser.GlyphCollapsed);
+				Assert.Equal(new[] { "collapsing", "collapsed", "collapsing", "collapsed", "expanding", "expanded", "expanding", "expanded" }, log);
 			}
 		}
 
@@ -150,10 +161,17 @@ namespace Special.Gui.Tests
 
 				collapser.Collapse();
 				Assert.True(PumpUntil(() => log.Count == 1));
-				collapser.Expand();
+				// New bounds of the state the control is in take it there in that state.
+				collapser.CollapsedBounds = new Rectangle(5, 5, 120, 30);
 				Assert.True(PumpUntil(() => log.Count == 2));
+				Assert.True(collapser.ControlCollapsed);
+				collapser.Expand();
+				Assert.True(PumpUntil(() => log.Count == 3));
+				collapser.ExpandedBounds = new Rectangle(5, 5, 120, 60);
+				Assert.True(PumpUntil(() => log.Count == 4));
 
-				Assert.Equal(new[] { "collapsed " + new Rectangle(5, 5, 120, 15), "expanded " + new Rectangle(5, 5, 120, 90) }, log);
+				Assert.Equal(new[] { "collapsed " + new Rectangle(5, 5, 120, 15), "collapsed " + new Rectangle(5, 5, 120, 30),
+					"expanded " + new Rectangle(5, 5, 120, 90), "expanded " + new Rectangle(5, 5, 120, 60) }, log);
 				Assert.False(collapser.ControlCollapsed);
 			}
 		}
@@ -235,6 +253,15 @@ namespace Special.Gui.Tests
 				Click(parent, 250, 150);
 				Assert.True(PumpUntil(() => !popup.Visible));
 				Assert.Null(content.Parent);
+
+				// Shown again with no caller size, it keeps its width, shows its content and closes
+				// on a press outside again.
+				popup.Show(parent, new Point(60, 90));
+				PumpUntil(() => false, 300);
+				Assert.Equal(new Rectangle(60, 90, 120, 60), popup.Bounds);
+				Assert.Equal(Color.Blue.ToArgb(), ScreenPixel(110, 120));
+				Click(parent, 250, 150);
+				Assert.True(PumpUntil(() => !popup.Visible));
 			}
 		}
 
@@ -325,6 +352,14 @@ namespace Special.Gui.Tests
 				Assert.Equal(new[] { "target enter 10,10", "target over 10,10", "target over 20,20", "target over 25,25",
 					"top enter 30,20", "top over 30,20", "target leave", "top over 35,20",
 					"top leave", "target enter 20,20", "target over 20,20", "target drop 20,20 hello hello" }, log);
+
+				// A drop handler that throws ends the drag all the same; the error comes out on the
+				// next mouse move.
+				target.DragDrop += (s, e) => { throw new InvalidOperationException(); };
+				drop.OnDragEnter(drag(30, 20));
+				Assert.Throws<InvalidOperationException>(() => drop.OnDragDrop(drag(30, 20)));
+				Assert.False(host.Glyph.Input.DragDropInProcess);
+				Assert.Throws<GuiException>(() => host.Glyph.Input.DispatchMouseMove(new MouseEventArgs(MouseButtons.None, 0, 30, 20, 0)));
 			}
 		}
 

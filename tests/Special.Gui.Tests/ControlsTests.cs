@@ -164,6 +164,12 @@ namespace Special.Gui.Tests
 			// A resize of the board leaves the rotated bar, anchored top left, where it is.
 			board.Width = 220;
 			Assert.Equal(new Rectangle(100, 95, 60, 10), (Rectangle)bar.Bounds);
+			// A move of the rotated bar leaves its right-anchored child where it is in the bar.
+			PanelGlyph tip = RedBox(new Rectangle(50, 0, 10, 10));
+			tip.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+			bar.Children.Add(tip);
+			bar.Left = 101;
+			Assert.Equal(new Rectangle(50, 0, 10, 10), (Rectangle)tip.Bounds);
 		}
 
 		[Fact]
@@ -316,6 +322,16 @@ namespace Special.Gui.Tests
 			Assert.True(CountPixels(bitmap, row1, c => IsNear(c, Color.Black)) > 0);
 			Assert.Equal(0, CountPixels(bitmap, row1, c => IsNear(c, SystemColors.Highlight)));
 			Assert.True(IsNear(bitmap.GetPixel(140, 60), SystemColors.Highlight));
+
+			// An image given to a group in the tool box sizes its header to the image, shown left
+			// of the title, and the groups are stacked again.
+			Bitmap red = new Bitmap(32, 32);
+			using (Graphics graphics = Graphics.FromImage(red)) graphics.Clear(Color.Red);
+			Group third = new Group("Third");
+			toolBox.Groups.Add(third);
+			third.Image = new Special.Drawing.Image(red);
+			Assert.Equal(new Rectangle(0, 164, 150, 36), (Rectangle)third.Glyph.Bounds);
+			Assert.Equal(Color.Red.ToArgb(), PaintHost().GetPixel(30, 190).ToArgb());
 		}
 
 		#endregion
