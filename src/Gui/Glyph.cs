@@ -75,8 +75,8 @@ namespace Special.Gui
 			dispatchingStrategy = CreateDispatchingStrategy();
 			if (dispatchingStrategy == null) throw new NullReferenceException("Cannot create dispatching strategy.");
 
-			children.Added += new GlyphEventHandler(glyphs_Added);
-			children.Removed += new GlyphEventHandler(glyphs_Removed);
+			children.Added += new GlyphEventHandler(children_Added);
+			children.Removed += new GlyphEventHandler(children_Removed);
 			privateChildren.Added += new GlyphEventHandler(privateChildren_Added);
 			privateChildren.Removed += new GlyphEventHandler(privateChildren_Removed);
 			childIndex = -1;
@@ -319,7 +319,7 @@ namespace Special.Gui
 		private static object BoundsChanged_Key = new object();
 		private static object LocationChanged_Key = new object();
 		private static object SizeChanged_Key = new object();
-		private static object ParentSizeChanged_Key = new object();
+		private static object ParentBoundsChanged_Key = new object();
 		private static object ParentChanging_Key = new object();
 		private static object ParentChanged_Key = new object();
 		private static object DockChanged_Key = new object();
@@ -860,8 +860,8 @@ namespace Special.Gui
 			// is then added to the current location, so the child moves by the difference while
 			// taking the new size. Example: with bounds at (10,10), a target whose local origin is
 			// (5,0) gives a location of (15,10).
-			Rectangle oldBounds = child.FromParentRectangle(virtualBounds);
-			child.Bounds = new Rectangle(child.Bounds.X + oldBounds.X, child.Bounds.Y + oldBounds.Y, oldBounds.Width, oldBounds.Height);
+			Rectangle localTarget = child.FromParentRectangle(virtualBounds);
+			child.Bounds = new Rectangle(child.Bounds.X + localTarget.X, child.Bounds.Y + localTarget.Y, localTarget.Width, localTarget.Height);
 		}
 
 		private bool OnBoundsChanging(System.Drawing.Rectangle nextBounds)
@@ -1174,7 +1174,7 @@ namespace Special.Gui
 		/// </summary>
 		protected virtual void OnParentBoundsChanged(BoundsChangedEventArgs e)
 		{
-			BoundsChangedEventHandler parentBoundsChanged = eventsList[ParentSizeChanged_Key] as BoundsChangedEventHandler;
+			BoundsChangedEventHandler parentBoundsChanged = eventsList[ParentBoundsChanged_Key] as BoundsChangedEventHandler;
 			if (parentBoundsChanged != null) parentBoundsChanged(this, e);
 		}
 
@@ -1183,8 +1183,8 @@ namespace Special.Gui
 		/// </summary>
       public event BoundsChangedEventHandler ParentBoundsChanged
 		{
-			add { eventsList.AddHandler(ParentSizeChanged_Key, value); }
-			remove { eventsList.RemoveHandler(ParentSizeChanged_Key, value); }
+			add { eventsList.AddHandler(ParentBoundsChanged_Key, value); }
+			remove { eventsList.RemoveHandler(ParentBoundsChanged_Key, value); }
 		}
 		#endregion
 
@@ -2716,7 +2716,7 @@ namespace Special.Gui
 		#region Key down
 
 		#pragma warning disable 1591
-		internal bool RecieveKeyDown(KeyEventArgs e)
+		internal bool ReceiveKeyDown(KeyEventArgs e)
 		{
 			// Disabled glyphs skip their handlers but still report the key as handled unless they
 			// are key-transparent.
@@ -2749,7 +2749,7 @@ namespace Special.Gui
 
 		#region Key up
 		#pragma warning disable 1591
-		internal bool RecieveKeyUp(KeyEventArgs e)
+		internal bool ReceiveKeyUp(KeyEventArgs e)
 		{
 			if (!enabled) return !keyTransparent;
 
@@ -2800,7 +2800,7 @@ namespace Special.Gui
 		}
 
 		#pragma warning disable 1591
-		internal bool RecieveKeyPress(KeyPressEventArgs e)
+		internal bool ReceiveKeyPress(KeyPressEventArgs e)
 		{
 			if (!enabled) return !keyTransparent;
 
@@ -2856,7 +2856,7 @@ namespace Special.Gui
 			}
 		}
 
-		private void glyphs_Added(object sender, GlyphEventArgs e)
+		private void children_Added(object sender, GlyphEventArgs e)
 		{
 			ProcessGlyphAdded(e);
 			OnGlyphAdded(e);
@@ -2879,7 +2879,7 @@ namespace Special.Gui
 			e.Glyph.OnParentChanged(this);
 		}
 
-		private void glyphs_Removed(object sender, GlyphEventArgs e)
+		private void children_Removed(object sender, GlyphEventArgs e)
 		{
 			ProcessGlyphRemoved(e);
 			OnGlyphRemoved(e);

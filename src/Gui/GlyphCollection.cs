@@ -314,9 +314,9 @@ namespace Special.Gui
 		}
 
 		//to allow late bound invocation of a TypedCollection instance
-		void ICollection.CopyTo(Array a, int b)
+		void ICollection.CopyTo(Array array, int index)
 		{
-			base.CopyTo (a, b);
+			base.CopyTo (array, index);
 		}
 		//to allow late bound invocation of a TypedCollection instance
 		object ICollection.SyncRoot

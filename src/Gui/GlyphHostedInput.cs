@@ -193,11 +193,11 @@ namespace Special.Gui
 		{
 			// The data is cleared before the last drag-over so DragDropInProcess is already false
 			// for glyphs handling it, while the event still carries the old data.
-			DragDropData ddd = currentDragDropData;
+			DragDropData endedData = currentDragDropData;
 			currentDragDropData = null;
 			SetCapture(null);
 			host.DispatcherInternal.DispatchDragOver(
-				new DragDropEventArgs(ddd, MousePosition, allowedDropEffects));
+				new DragDropEventArgs(endedData, MousePosition, allowedDropEffects));
 			// An exception kept from a failed drop comes out here, wrapped in GuiException, after
 			// the drag state is reset.
 			CheckForDragDropExceptions();
@@ -316,13 +316,13 @@ namespace Special.Gui
 			{
 				Drawing.Point location = 
 					(Drawing.Point)host.PointToScreen((System.Drawing.Point)new Drawing.Point(e.X, e.Y));
-				Drawing.Point cclocation = CurrentCapture.ToParentPoint((Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location));
+				Drawing.Point capturedLocation = CurrentCapture.ToParentPoint((Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location));
 
 				// Mouse up goes through the captured glyph's dispatcher, so its children may get
 				// it; move and wheel go to ReceiveXXX of the glyph itself. The dispatcher takes
 				// the point in the parent's coordinates.
 				return CurrentCapture.DispatcherInternal.DispatchMouseUp(
-					new MouseEventArgs(e.Button, e.Clicks, cclocation.X, cclocation.Y, e.Delta));
+					new MouseEventArgs(e.Button, e.Clicks, capturedLocation.X, capturedLocation.Y, e.Delta));
 			}
 			
 			else
@@ -343,9 +343,9 @@ namespace Special.Gui
 			if (CurrentCapture != null)
 			{
 				Drawing.Point location = (Drawing.Point)host.PointToScreen((System.Drawing.Point)new Drawing.Point(e.X, e.Y));
-				Drawing.Point cclocation = (Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location);
+				Drawing.Point capturedLocation = (Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location);
 				return CurrentCapture.ReceiveMouseWheel(new MouseEventArgs(e.Button, e.Clicks,
-					cclocation.X, cclocation.Y, e.Delta));
+					capturedLocation.X, capturedLocation.Y, e.Delta));
 			}
 			else
 			{

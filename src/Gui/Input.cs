@@ -117,7 +117,7 @@ namespace Special.Gui
 					if (parent == null)
 						return;
 					else
-						next = GetNeightbourGlyph(next);
+						next = GetNeighbourGlyph(next);
 				}
 			}
 			while (next == null || !next.MeantToGetFocus);
@@ -125,7 +125,7 @@ namespace Special.Gui
 			next.Focused = true;
 		}
 
-		private Glyph GetNeightbourGlyph(Glyph glyph)
+		private Glyph GetNeighbourGlyph(Glyph glyph)
 		{
 			if (glyph.Parent == null)
 				return glyph;
@@ -135,7 +135,7 @@ namespace Special.Gui
 			int n = glyph.Parent.Children.IndexOf(glyph) + 1;
 
 			if (n >= glyph.Parent.Children.Count)
-				return GetNeightbourGlyph(glyph.Parent);
+				return GetNeighbourGlyph(glyph.Parent);
 			else
 				return glyph.Parent.Children[n];
 		}

@@ -137,14 +137,14 @@ namespace Special.Gui
 
 			// The offset is added back first, then the rotation is undone with the negated angle,
 			// mirroring TranslateToChildPoint.
-			Special.Drawing.Point localPoint =
+			Special.Drawing.Point parentPoint =
 				new Special.Drawing.Point(point.X + child.Left,point.Y + child.Top);
 
 			if (child.RotationAngle!=0) {
-				localPoint.RotateAt(child.RotationCenter,-child.RotationAngle);
+				parentPoint.RotateAt(child.RotationCenter,-child.RotationAngle);
 			}
 
-			return localPoint;
+			return parentPoint;
 		}
 
 		/// <inheritdoc/>
@@ -329,17 +329,17 @@ namespace Special.Gui
 
 			// First, we go look at all glyphs trying to find one containing our
 			// mouse.
-			bool handled2 = false;
+			bool childHandled = false;
 			// The index is kept after the loop so the glyphs below the one that handled the move
 			// can be walked next.
 			int index = RecepientGlyphs.Count-1;
 			for (; index >=0 ; index--) {
-				handled2 = RecepientGlyphs[index].DispatcherInternal.DispatchMouseMove(ea);
-				if (handled2) break;
+				childHandled = RecepientGlyphs[index].DispatcherInternal.DispatchMouseMove(ea);
+				if (childHandled) break;
 			}
 
 			// if we've found it...
-			if (handled2) {
+			if (childHandled) {
 				// A child now owns the mouse, so the owner itself gets a leave.
 				ownerGlyph.ReceiveMouseLeave(e);
 				// The loop starts below the handling child; glyphs above it already failed the
@@ -627,17 +627,17 @@ namespace Special.Gui
 
 			// First, we go look at all glyphs trying to find one containing our
 			// mouse.
-			bool handled2 = false;
+			bool childHandled = false;
 			int index = RecepientGlyphs.Count-1;
 			for (; index >=0 ; index--) {
 				// Topmost-first search as in mouse move; the index is kept for the leave pass
 				// below.
-				handled2 = RecepientGlyphs[index].DispatcherInternal.DispatchDragOver(ea);
-				if (handled2) break;
+				childHandled = RecepientGlyphs[index].DispatcherInternal.DispatchDragOver(ea);
+				if (childHandled) break;
 			}
 
 			// if we've found it...
-			if (handled2) {
+			if (childHandled) {
 				ownerGlyph.ReceiveDragLeave(e);
 				// Glyphs below the handling child get a drag leave, each one and its whole
 				// subtree.
@@ -653,9 +653,9 @@ namespace Special.Gui
 			}
 			else {
 				ownerGlyph.ReceiveDragEnter(ea);
-				bool handled3 = ownerGlyph.ReceiveDragOver(ea);
+				bool overHandled = ownerGlyph.ReceiveDragOver(ea);
 				e.Effect = ea.Effect;
-				return handled3;
+				return overHandled;
 			}
 		}
 
@@ -722,7 +722,7 @@ namespace Special.Gui
 		protected override bool DispatchKeyPress(System.Windows.Forms.KeyPressEventArgs e) {
 
 			// Dispatch to itself.
-			if (ownerGlyph.RecieveKeyPress(e) && e.Handled) {
+			if (ownerGlyph.ReceiveKeyPress(e) && e.Handled) {
 				// Key events start at the owner and stop only when the owner returns true and also
 				// marks the args as handled.
 				return true;
@@ -739,7 +739,7 @@ namespace Special.Gui
 		protected override bool DispatchKeyDown(System.Windows.Forms.KeyEventArgs e) {
 
 			// Dispatch to itself.
-			if (ownerGlyph.RecieveKeyDown(e) && e.Handled) {
+			if (ownerGlyph.ReceiveKeyDown(e) && e.Handled) {
 				// Otherwise the key event bubbles up the parent chain, and the result is false
 				// once the root is reached unhandled.
 				return true;
@@ -756,7 +756,7 @@ namespace Special.Gui
 		protected override bool DispatchKeyUp(System.Windows.Forms.KeyEventArgs e) {
 
 			// Dispatch to itself.
-			if (ownerGlyph.RecieveKeyUp(e) && e.Handled) {
+			if (ownerGlyph.ReceiveKeyUp(e) && e.Handled) {
 				// Same bubbling as key down: it stops at the first glyph that both handles the
 				// event and sets Handled.
 				return true;

@@ -32,19 +32,19 @@ namespace Special.Gui
 		/// </summary>
 		protected internal void ArrangeGroups()
 		{
-			int heigth = 0;
+			int headersHeight = 0;
 
 			foreach (ToolBoxGroupGlyph group in PrivateChildren)
 			{
 				group.Dock = DockingStyle.Top;
 				group.Height = group.HeaderHeight;
-				heigth += group.Height + 0;
+				headersHeight += group.Height + 0;
 			}
 
 			// Example: height 200 with three 22-pixel headers gives 66 used, so the selected group
 			// gets 200 - 66 + 22 = 156.
 			if (selectedGroup != null)
-				selectedGroup.GroupGlyphInternal.Height = Height - heigth + selectedGroup.GroupGlyphInternal.HeaderHeight - 0;
+				selectedGroup.GroupGlyphInternal.Height = Height - headersHeight + selectedGroup.GroupGlyphInternal.HeaderHeight - 0;
 		}
 
 		private void AddGroup(ToolBoxGroup group)

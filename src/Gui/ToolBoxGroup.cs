@@ -21,7 +21,7 @@ namespace Special.Gui
 			if (groupGlyph == null) throw new InvalidOperationException(
 				string.Format("{0}.CreateGroupGlyph() retured null.", GetType().FullName));
 			items = new ToolBoxItems(this);
-			InitializeItem();
+			InitializeGroup();
 		}
 
 		public ToolBoxGroup() :
@@ -29,7 +29,7 @@ namespace Special.Gui
 		{
 		}
 
-		private void InitializeItem()
+		private void InitializeGroup()
 		{
 		}
 
