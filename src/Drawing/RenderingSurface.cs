@@ -286,7 +286,7 @@ namespace Special.Drawing
 
 		public Rectangle[] MeasureCharacters(string text, Font font, Rectangle rectangle, StringFormat stringFormat)
 		{
-			return MeasureCharacters(new Text(text, font, stringFormat, (System.Drawing.Rectangle)rectangle));
+			return MeasureCharacters(new Text(text, font, stringFormat, rectangle));
 		}
 
 		/// <summary>

@@ -72,7 +72,7 @@ namespace Special.Gui
 		public override void Invalidate(System.Drawing.Rectangle rect)
 		{
 			// The rectangle is moved into parent coordinates before the control repaints it.
-			if (parentControl != null) parentControl.Invalidate((System.Drawing.Rectangle)ToParentRectangle((Special.Drawing.Rectangle)rect));
+			if (parentControl != null) parentControl.Invalidate(ToParentRectangle(rect));
 		}
 
 		public override void Invalidate()
@@ -86,13 +86,13 @@ namespace Special.Gui
 			// only Bounds is subtracted.
 			if (parentControl == null) return new System.Drawing.Point(screenPoint.X - Bounds.X, screenPoint.Y - Bounds.Y);
 			System.Drawing.Point parentPoint = parentControl.PointToClient(screenPoint);
-			return (System.Drawing.Point)FromParentPoint((Special.Drawing.Point)parentPoint);
+			return FromParentPoint(parentPoint);
 		}
 
 		public override System.Drawing.Point PointToScreen(System.Drawing.Point clientPoint)
 		{
 			if (parentControl == null) return new System.Drawing.Point(clientPoint.X + Bounds.X, clientPoint.Y + Bounds.Y);
-			System.Drawing.Point parentPoint = (System.Drawing.Point)ToParentPoint((Special.Drawing.Point)clientPoint);
+			System.Drawing.Point parentPoint = ToParentPoint(clientPoint);
 			return parentControl.PointToScreen(parentPoint);
 		}
 

@@ -65,7 +65,7 @@ namespace Special.Gui {
             expandedBounds = control.Bounds;
             collapsedBounds = control.Bounds;
             
-            controlWrapper = new Special.Drawing.IBoundedObjectWrappers.FormsControlWrapper(control);
+            controlWrapper = new FormsControlWrapper(control);
             control.SizeChanged += new EventHandler(control_BoundsChanged);
             control.LocationChanged += new EventHandler(control_BoundsChanged);
         }

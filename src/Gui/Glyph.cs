@@ -564,7 +564,7 @@ namespace Special.Gui
 		{
 			// A null glyph means the point is treated as being in screen coordinates. The direct
 			// parent and child cases avoid a round trip through screen space.
-			if (otherGlyph == null) return (Special.Drawing.Point)PointToClient(otherGlyphPoint);
+			if (otherGlyph == null) return PointToClient(otherGlyphPoint);
 			if (otherGlyph.parent == this) return FromChildPoint(otherGlyph, otherGlyphPoint);
 			if (otherGlyph == parent) return FromParentPoint(otherGlyphPoint);
 			Special.Drawing.Point screenPoint = otherGlyph.PointToScreen(otherGlyphPoint);
@@ -628,7 +628,7 @@ namespace Special.Gui
 		{
 			// With no parent, bounds are taken as screen coordinates, so the conversion is a plain
 			// offset.
-			if (parent == null) return (Special.Drawing.Point)new System.Drawing.Point(point.X + bounds.X, point.Y + bounds.Y);
+			if (parent == null) return new Special.Drawing.Point(point.X + bounds.X, point.Y + bounds.Y);
 			return parent.FromChildPoint(this, point);
 		}
 
@@ -639,7 +639,7 @@ namespace Special.Gui
 		/// <returns>Point in glyph's coordinate system.</returns>
 		public Special.Drawing.Point FromParentPoint(Special.Drawing.Point point)
 		{
-			if (parent == null) return (Special.Drawing.Point)new System.Drawing.Point(point.X - bounds.X, point.Y - bounds.Y);
+			if (parent == null) return new Special.Drawing.Point(point.X - bounds.X, point.Y - bounds.Y);
 			return parent.ToChildPoint(this, point);
 		}
 
@@ -1586,7 +1586,7 @@ namespace Special.Gui
 		{
 			// This checks the parent's Visible flag only, not the parent's IsVisible, and a glyph
 			// with no parent is reported as not visible.
-			return visible && parent != null && parent.Visible == true;
+			return visible && parent != null && parent.Visible;
 		}
 
 		/// <summary>
@@ -3054,8 +3054,7 @@ namespace Special.Gui
 
 				public bool MoveNext()
 				{
-					bool result = currentEnumerator.MoveNext();
-					if (result) return true;
+					if (currentEnumerator.MoveNext()) return true;
 					// The enumerator runs through private children first, then switches once to
 					// public children. Reset starts over from the private list.
 					if (secondPass) return false;

@@ -60,8 +60,8 @@ namespace Special.Gui {
         /// </summary>
         protected virtual void OnGlyphChanged() {
             if (glyph != null) {
-                expandedBounds = (Rectangle)glyph.Bounds;
-                collapsedBounds = (Rectangle)glyph.Bounds;
+                expandedBounds = glyph.Bounds;
+                collapsedBounds = glyph.Bounds;
                 
                 glyph.SizeChanged += new EventHandler(glyph_BoundsChanged);
                 glyph.LocationChanged += new EventHandler(glyph_BoundsChanged);
@@ -96,7 +96,7 @@ namespace Special.Gui {
                                 keepState = true;
                                 animatedResizer.BeginResize(glyph, collapsedBounds);
                             } else {
-                                glyph.Bounds = (Special.Drawing.Rectangle)collapsedBounds;
+                                glyph.Bounds = collapsedBounds;
                             }
                         }
                     }
@@ -118,7 +118,7 @@ namespace Special.Gui {
                                 keepState = true;
                                 animatedResizer.BeginResize(glyph, expandedBounds);
                             } else {
-                                glyph.Bounds = (Special.Drawing.Rectangle)expandedBounds;    
+                                glyph.Bounds = expandedBounds;    
                             }
                         }
                     }
@@ -208,9 +208,9 @@ namespace Special.Gui {
         private void glyph_BoundsChanged(object sender, EventArgs e) {
             if (!animatedResizer.AnimationInProgress) {
                 if (glyphCollapsed) {
-                    collapsedBounds = (Rectangle)glyph.Bounds;
+                    collapsedBounds = glyph.Bounds;
                 } else {
-                    expandedBounds = (Rectangle)glyph.Bounds;
+                    expandedBounds = glyph.Bounds;
                 }
             }
         }

@@ -54,7 +54,7 @@ namespace Special.Gui
 		{
 			// The root glyph always covers the whole client area, so its bounds follow every
 			// resize.
-			controlGlyph.Bounds = (Drawing.Rectangle)ClientRectangle;
+			controlGlyph.Bounds = ClientRectangle;
 			base.OnSizeChanged(e);
 		}
 

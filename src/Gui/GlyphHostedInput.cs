@@ -12,7 +12,7 @@ namespace Special.Gui
 		private DragDropData currentDragDropData = null;
 		private DragDropEffects allowedDropEffects = DragDropEffects.None;
 		private Exception dragDropException = null;
-		private Gui.ModifierKeys modifierKeys = 0;
+		private Gui.ModifierKeys modifierKeys = Gui.ModifierKeys.None;
 		
 		/// <summary>
 		/// Создает новый экземпляр класса <see cref="GlyphHostedInput"/> из глифы, которая
@@ -128,7 +128,7 @@ namespace Special.Gui
 			// control before dispatch.
 			Drawing.Point point = new Drawing.Point(e.X, e.Y);
 			DragDropEventArgs ea = new DragDropEventArgs(currentDragDropData, 
-				(Drawing.Point)host.ParentControl.PointToClient((System.Drawing.Point)point),  allowedDropEffects);
+				host.ParentControl.PointToClient(point),  allowedDropEffects);
 
 			// A glyph that still holds mouse capture from the press that began the drag must not
 			// keep getting messages.
@@ -143,7 +143,7 @@ namespace Special.Gui
 		{
 			Drawing.Point point = new Drawing.Point(e.X, e.Y);
 			DragDropEventArgs ea = new DragDropEventArgs(currentDragDropData, 
-				(Drawing.Point)host.ParentControl.PointToClient((System.Drawing.Point)point),
+				host.ParentControl.PointToClient(point),
 				allowedDropEffects);
 			host.DispatcherInternal.DispatchDragOver(ea);
 			e.Effect = ea.Effect;
@@ -155,7 +155,7 @@ namespace Special.Gui
 			{
 				Drawing.Point point = new Drawing.Point(e.X, e.Y);
 				host.DispatcherInternal.DispatchDragDrop(new DragDropEventArgs(currentDragDropData, 
-					(Drawing.Point)host.ParentControl.PointToClient((System.Drawing.Point)point), allowedDropEffects));
+					host.ParentControl.PointToClient(point), allowedDropEffects));
 				currentDragDropData = null;
 				SetCapture(null);
 			}
@@ -220,7 +220,7 @@ namespace Special.Gui
 		{
 			// Control.MousePosition is in screen coordinates; it is turned into coordinates of the
 			// root glyph.
-			get { return (Drawing.Point)host.PointToClient(System.Windows.Forms.Control.MousePosition); }
+			get { return host.PointToClient(System.Windows.Forms.Control.MousePosition); }
 		}
 
 		/// <summary>
@@ -266,8 +266,7 @@ namespace Special.Gui
 		/// <returns>true если кто-то принял сообщение.</returns>
 		public override bool DispatchMouseDown(MouseEventArgs e)
 		{
-			bool processed = host.DispatcherInternal.DispatchMouseDown(e);
-			return processed;
+			return host.DispatcherInternal.DispatchMouseDown(e);
 		}
 
 		/// <summary>
@@ -291,8 +290,8 @@ namespace Special.Gui
 			{
 				// The point goes to screen coordinates and then to the capturing glyph's
 				// coordinates, so that glyph gets positions relative to itself wherever it sits.
-				Drawing.Point screenPt = (Drawing.Point)host.PointToScreen((System.Drawing.Point)new Drawing.Point(e.X, e.Y));
-				Drawing.Point capturedPt = (Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)screenPt);
+				Drawing.Point screenPt = host.PointToScreen(new Drawing.Point(e.X, e.Y));
+				Drawing.Point capturedPt = CurrentCapture.PointToClient(screenPt);
 				return CurrentCapture.ReceiveMouseMove(new MouseEventArgs(
 					e.Button, e.Clicks, capturedPt.X, capturedPt.Y, e.Delta));
 			}
@@ -315,8 +314,8 @@ namespace Special.Gui
 			if (CurrentCapture != null)
 			{
 				Drawing.Point location = 
-					(Drawing.Point)host.PointToScreen((System.Drawing.Point)new Drawing.Point(e.X, e.Y));
-				Drawing.Point capturedLocation = CurrentCapture.ToParentPoint((Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location));
+					host.PointToScreen(new Drawing.Point(e.X, e.Y));
+				Drawing.Point capturedLocation = CurrentCapture.ToParentPoint(CurrentCapture.PointToClient(location));
 
 				// Mouse up goes through the captured glyph's dispatcher, so its children may get
 				// it; move and wheel go to ReceiveXXX of the glyph itself. The dispatcher takes
@@ -342,8 +341,8 @@ namespace Special.Gui
 		{
 			if (CurrentCapture != null)
 			{
-				Drawing.Point location = (Drawing.Point)host.PointToScreen((System.Drawing.Point)new Drawing.Point(e.X, e.Y));
-				Drawing.Point capturedLocation = (Drawing.Point)CurrentCapture.PointToClient((System.Drawing.Point)location);
+				Drawing.Point location = host.PointToScreen(new Drawing.Point(e.X, e.Y));
+				Drawing.Point capturedLocation = CurrentCapture.PointToClient(location);
 				return CurrentCapture.ReceiveMouseWheel(new MouseEventArgs(e.Button, e.Clicks,
 					capturedLocation.X, capturedLocation.Y, e.Delta));
 			}
@@ -427,7 +426,7 @@ namespace Special.Gui
 		{
 			// Sends a move with no buttons at the current cursor position, so hover state is
 			// refreshed after changes made without mouse input.
-			Drawing.Point location = (Drawing.Point)host.PointToClient(System.Windows.Forms.Control.MousePosition);
+			Drawing.Point location = host.PointToClient(System.Windows.Forms.Control.MousePosition);
 			DispatchMouseMove(
 				new MouseEventArgs(MouseButtons.None, 0, location.X, location.Y, 0));
 		}

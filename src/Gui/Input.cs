@@ -233,7 +233,7 @@ namespace Special.Gui
 		public void DispatchPaint()
 		{
 			DispatchPaint(new RenderingPaintEventArgs(
-				RenderingSurfaceSource, (System.Drawing.Rectangle)Drawing.Rectangle.Infinite));
+				RenderingSurfaceSource, Drawing.Rectangle.Infinite));
 		}
 
 

@@ -39,8 +39,6 @@ namespace Special.Gui {
             this.shadow.StartPosition = FormStartPosition.Manual;
             this.shadow.BackColor = SystemColors.InactiveCaption;
 
-            this.TopLevel = true;
-
         }
 
         private const int offset = 4;
@@ -160,7 +158,7 @@ namespace Special.Gui {
         protected override void OnPaint(System.Windows.Forms.PaintEventArgs e) {
             // Width - 1 and Height - 1 keep the pen inside the client area; DrawRectangle covers
             // one extra pixel on each side.
-            System.Drawing.Rectangle bounds = new Rectangle(0, 0, Width - 1, Height - 1);
+            Rectangle bounds = new Rectangle(0, 0, Width - 1, Height - 1);
             using (Pen pen = new Pen(borderColor, 1.0f)) {
                 e.Graphics.DrawRectangle(pen, bounds);
             }

@@ -240,7 +240,7 @@ namespace Special.Gui
 
 				// With the clip reset, the child is told its whole area is visible.
 				glyph.ReceivePaint(new RenderingPaintEventArgs(surface,
-					(Rectangle)Special.Drawing.Rectangle.Infinite));
+					Special.Drawing.Rectangle.Infinite));
 
 				surface.TranslateTransform(glyph.RotationCenter.X - glyph.Bounds.X, 
 					glyph.RotationCenter.Y - glyph.Bounds.Y);				
@@ -273,7 +273,7 @@ namespace Special.Gui
 			Point hostPoint = new Point(e.X,e.Y);
 			// Child dispatchers get coordinates local to this owner, so each nesting level
 			// converts once.
-			Point localPoint = (Point)ownerGlyph.FromParentPoint(hostPoint);
+			Point localPoint = ownerGlyph.FromParentPoint(hostPoint);
 			MouseEventArgs ea = new MouseEventArgs(e.Button,
 				e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 
@@ -373,7 +373,7 @@ namespace Special.Gui
 
 			// Get coordinates local to the glyph.
 			Point localPoint =
-				(Point)glyph.FromParentPoint((Point)new Point(e.X,e.Y));
+				glyph.FromParentPoint(new Point(e.X,e.Y));
 			System.Windows.Forms.MouseEventArgs ea =
 				new MouseEventArgs(e.Button,e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 
@@ -391,7 +391,7 @@ namespace Special.Gui
 		protected override bool DispatchMouseDown(System.Windows.Forms.MouseEventArgs e) {
 
 			Point localPoint =
-				(Point)ownerGlyph.FromParentPoint((Point)new Point(e.X,e.Y));
+				ownerGlyph.FromParentPoint(new Point(e.X,e.Y));
 			MouseEventArgs ea =
 				new MouseEventArgs(e.Button,e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 
@@ -420,7 +420,7 @@ namespace Special.Gui
 		protected override bool DispatchMouseUp(System.Windows.Forms.MouseEventArgs e) {
 			
 			Point localPoint =
-				(Point)ownerGlyph.FromParentPoint((Point)new Point(e.X,e.Y));
+				ownerGlyph.FromParentPoint(new Point(e.X,e.Y));
 			MouseEventArgs ea =
 				new MouseEventArgs(e.Button,e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 
@@ -447,7 +447,7 @@ namespace Special.Gui
 		protected override bool DispatchMouseWheel(System.Windows.Forms.MouseEventArgs e) {
 
 			Point localPoint =
-				(Point)ownerGlyph.FromParentPoint((Point)new Point(e.X,e.Y));
+				ownerGlyph.FromParentPoint(new Point(e.X,e.Y));
 			MouseEventArgs ea =
 				new MouseEventArgs(e.Button,e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 
@@ -474,7 +474,7 @@ namespace Special.Gui
 		protected override bool DispatchClick(System.Windows.Forms.MouseEventArgs e) {
 			
 			Point localPoint =
-				(Point)ownerGlyph.FromParentPoint((Point)new Point(e.X,e.Y));
+				ownerGlyph.FromParentPoint(new Point(e.X,e.Y));
 			MouseEventArgs ea =
 				new MouseEventArgs(e.Button,e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 
@@ -501,7 +501,7 @@ namespace Special.Gui
 		protected override bool DispatchDoubleClick(System.Windows.Forms.MouseEventArgs e) {
 
 			Point localPoint =
-				(Point)ownerGlyph.FromParentPoint((Point)new Point(e.X,e.Y));
+				ownerGlyph.FromParentPoint(new Point(e.X,e.Y));
 			MouseEventArgs ea =
 				new MouseEventArgs(e.Button,e.Clicks,localPoint.X,localPoint.Y,e.Delta);
 
@@ -546,8 +546,8 @@ namespace Special.Gui
 
 			// The unconverted point is kept for the bounds test against the parent, while children
 			// receive the local point.
-			Point hostPoint = (Point)e.Point;
-			Point localPoint = (Point)ownerGlyph.FromParentPoint(e.Point);
+			Point hostPoint = e.Point;
+			Point localPoint = ownerGlyph.FromParentPoint(e.Point);
 			DragDropEventArgs ea =
 				new DragDropEventArgs(e.Data, localPoint, e.AllowedEffect);
 
@@ -674,7 +674,7 @@ namespace Special.Gui
 			if (!glyph.ContainsMouse) return;
 
 			// Get coordinates local to the glyph.
-			Point localPoint = (Point)glyph.FromParentPoint(e.Point);
+			Point localPoint = glyph.FromParentPoint(e.Point);
 			DragDropEventArgs ea =
 				new DragDropEventArgs(e.Data, localPoint, e.Effect);
 
@@ -692,7 +692,7 @@ namespace Special.Gui
 		protected override bool DispatchDragDrop(DragDropEventArgs e) {
 
 			Point localPoint =
-				(Point)ownerGlyph.FromParentPoint(e.Point);
+				ownerGlyph.FromParentPoint(e.Point);
 			DragDropEventArgs ea = new DragDropEventArgs(e.Data, localPoint, e.AllowedEffect);
 
 			bool handled = false;

@@ -38,13 +38,13 @@ namespace Special.Gui
 			{
 				group.Dock = DockingStyle.Top;
 				group.Height = group.HeaderHeight;
-				headersHeight += group.Height + 0;
+				headersHeight += group.Height;
 			}
 
 			// Example: height 200 with three 22-pixel headers gives 66 used, so the selected group
 			// gets 200 - 66 + 22 = 156.
 			if (selectedGroup != null)
-				selectedGroup.GroupGlyphInternal.Height = Height - headersHeight + selectedGroup.GroupGlyphInternal.HeaderHeight - 0;
+				selectedGroup.GroupGlyphInternal.Height = Height - headersHeight + selectedGroup.GroupGlyphInternal.HeaderHeight;
 		}
 
 		private void AddGroup(ToolBoxGroup group)

@@ -30,7 +30,6 @@ namespace Special.Gui
 			faceGlyph = new PanelGlyph();
 
 			imageGlyph = new ImageGlyph();
-			textGlyph = new TextGlyph();
 
 			imageGlyph.Image = image;
 			imageGlyph.MouseTransparent = true;
@@ -112,7 +111,7 @@ namespace Special.Gui
 			imageGlyph.Location = new Special.Drawing.Point(2, 2);
 			// The title runs from 4 pixels past the image to the right edge, at full header
 			// height.
-			textGlyph.Bounds = (Special.Drawing.Rectangle)new System.Drawing.Rectangle(imageGlyph.Right + 4, 0, Width - imageGlyph.Right - 4,
+			textGlyph.Bounds = new Special.Drawing.Rectangle(imageGlyph.Right + 4, 0, Width - imageGlyph.Right - 4,
 				faceGlyph.Height);
 		}
 

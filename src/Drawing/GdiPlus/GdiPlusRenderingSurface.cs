@@ -131,7 +131,7 @@ namespace Special.Drawing.GdiPlus
 		{
 			if(region == null)
 				throw new ArgumentNullException("region");
-			return (RectangleF)region.GetBounds(graphics); 
+			return region.GetBounds(graphics); 
 		}
 		
 		public override void Render(Pen pen, Brush brush, IGraphicObject graphicObject, StringFormat format)

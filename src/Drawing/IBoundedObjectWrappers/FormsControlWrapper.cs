@@ -27,8 +27,8 @@ namespace Special.Drawing.IBoundedObjectWrappers
 
 		public S_Drawing.Point Location
 		{
-			get{return (S_Drawing.Point)control.Location;}
-			set{control.Location = (System.Drawing.Point)value;}
+			get{return control.Location;}
+			set{control.Location = value;}
 		}
 
 		public System.Drawing.Size Size
