@@ -12,7 +12,7 @@ using Xunit;
 
 namespace Special.Gui.Tests
 {
-	// J13 drag and drop, J14 popup, J15 animated resize.
+	// Drag and drop, popup, animated resize.
 	public class BehaviourTests
 	{
 		static bool PumpUntil(Func<bool> done, int ms = 3000)
@@ -34,7 +34,7 @@ namespace Special.Gui.Tests
 			return form;
 		}
 
-		#region J15 animated resize
+		#region Animated resize
 
 		static List<string> Watch(SizeManager manager)
 		{
@@ -178,7 +178,7 @@ namespace Special.Gui.Tests
 
 		#endregion
 
-		#region J14 popup
+		#region Popup
 
 		[StructLayout(LayoutKind.Sequential)]
 		struct XButtonEvent
@@ -288,7 +288,7 @@ namespace Special.Gui.Tests
 
 		#endregion
 
-		#region J13 drag and drop
+		#region Drag and drop
 
 		sealed class LengthConverter : ITypeConverter
 		{

@@ -10,7 +10,7 @@ using Rectangle = System.Drawing.Rectangle;
 namespace Special.Gui.Tests
 {
 	/// <summary>
-	/// J6 ambient properties, J7 transformations, J8 button, J12 tool box: through a
+	/// Ambient properties, transformations, button, tool box: through a
 	/// GlyphHostControl on a Form, driven by its Input and painted into a bitmap.
 	/// </summary>
 	public class ControlsTests : IDisposable
@@ -81,7 +81,7 @@ namespace Special.Gui.Tests
 			return box;
 		}
 
-		#region J6 ambient properties
+		#region Ambient properties
 
 		private class RecordingPainter : IButtonPainter
 		{
@@ -132,7 +132,7 @@ namespace Special.Gui.Tests
 
 		#endregion
 
-		#region J7 transformations
+		#region Transformations
 
 		[Fact]
 		public void RotatedChildOfBlackboardPanelIsHitWhereItIsDrawn()
@@ -226,7 +226,7 @@ namespace Special.Gui.Tests
 
 		#endregion
 
-		#region J8 button
+		#region Button
 
 		[Fact]
 		public void ButtonIsPaintedByTheThemePressedWhileTheLeftButtonIsDownAndRaisesClick()
@@ -263,7 +263,7 @@ namespace Special.Gui.Tests
 
 		#endregion
 
-		#region J12 tool box
+		#region Tool box
 
 		private class Group : ToolBoxGroup
 		{

@@ -16,7 +16,7 @@ using Rectangle = Special.Drawing.Rectangle;
 namespace Special.Gui.Tests
 {
 	/// <summary>
-	/// Drawing layer (J16) and the glyphs that paint through it: image (J10), panel (J11), text (J9).
+	/// Drawing layer and the glyphs that paint through it: image, panel, text.
 	/// </summary>
 	public class DrawingTests
 	{
@@ -57,7 +57,7 @@ namespace Special.Gui.Tests
 
 		static int Pixel(Bitmap bmp, int x, int y) { return bmp.GetPixel(x, y).ToArgb(); }
 
-		#region J16 surface, brushes and providers
+		#region Surface, brushes and providers
 
 		[Fact]
 		public void SurfaceFillsRectanglesRoundedFramesAndHatches()
@@ -151,7 +151,7 @@ namespace Special.Gui.Tests
 
 		#endregion
 
-		#region J10 image, J11 panel
+		#region Image, panel
 
 		[Theory]
 		[InlineData(ImageSizeMode.Unstretched, 12, 15, 17, 15)]
@@ -216,7 +216,7 @@ namespace Special.Gui.Tests
 
 		#endregion
 
-		#region J9 text
+		#region Text
 
 		static TextGlyph Label(string text)
 		{

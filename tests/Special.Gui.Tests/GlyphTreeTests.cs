@@ -47,7 +47,7 @@ namespace Special.Gui.Tests
 			return host;
 		}
 
-		static MouseEventArgs M(int x, int y, MouseButtons button = MouseButtons.None)
+		static MouseEventArgs Mouse(int x, int y, MouseButtons button = MouseButtons.None)
 		{
 			return new MouseEventArgs(button, button == MouseButtons.None ? 0 : 1, x, y, 0);
 		}
@@ -63,7 +63,7 @@ namespace Special.Gui.Tests
 		}
 
 		[Fact]
-		public void J1_ChildrenPaintInOrderClippedToBounds_InvalidateRepaintsGlyphArea()
+		public void ChildrenPaintInOrderClippedToBounds_InvalidateRepaintsGlyphArea()
 		{
 			using (Form form = new Form())
 			{
@@ -94,7 +94,7 @@ namespace Special.Gui.Tests
 		}
 
 		[Fact]
-		public void J2_TopmostGlyphUnderPointerGetsMouse_BeneathGetsLeave_CaptureWhileHeld()
+		public void TopmostGlyphUnderPointerGetsMouse_BeneathGetsLeave_CaptureWhileHeld()
 		{
 			using (Form form = new Form())
 			{
@@ -111,21 +111,21 @@ namespace Special.Gui.Tests
 				host.Children.Add(b);
 				b.Children.Add(d);
 
-				input.DispatchMouseMove(M(20, 20));
+				input.DispatchMouseMove(Mouse(20, 20));
 				Assert.Same(Cursors.Arrow, host.Cursor);
-				input.DispatchMouseMove(M(60, 20));
+				input.DispatchMouseMove(Mouse(60, 20));
 				Assert.Same(Cursors.Hand, host.Cursor);
-				input.DispatchMouseDown(M(60, 20, MouseButtons.Left));
+				input.DispatchMouseDown(Mouse(60, 20, MouseButtons.Left));
 				Assert.Same(b, input.CurrentCapture);
-				input.DispatchMouseMove(M(150, 80, MouseButtons.Left));
-				input.DispatchMouseMove(M(60, 20, MouseButtons.Left));
-				input.DispatchMouseUp(M(60, 20, MouseButtons.Left));
+				input.DispatchMouseMove(Mouse(150, 80, MouseButtons.Left));
+				input.DispatchMouseMove(Mouse(60, 20, MouseButtons.Left));
+				input.DispatchMouseUp(Mouse(60, 20, MouseButtons.Left));
 				Assert.Null(input.CurrentCapture);
 				input.DispatchClick(new MouseEventArgs(MouseButtons.None, 1, 60, 20, 0));
 				// into B's child D, on inside it, then out of all: one enter and one leave each
-				input.DispatchMouseMove(M(95, 35));
-				input.DispatchMouseMove(M(96, 36));
-				input.DispatchMouseMove(M(195, 95));
+				input.DispatchMouseMove(Mouse(95, 35));
+				input.DispatchMouseMove(Mouse(96, 36));
+				input.DispatchMouseMove(Mouse(195, 95));
 
 				Assert.Equal(new[] {
 					"A:enter", "A:move 10,10",
@@ -136,7 +136,7 @@ namespace Special.Gui.Tests
 		}
 
 		[Fact]
-		public void J3_ClickFocuses_KeysBubbleUntilHandled_TabMovesFocus_ModifierKeysFollow()
+		public void ClickFocuses_KeysBubbleUntilHandled_TabMovesFocus_ModifierKeysFollow()
 		{
 			using (Form form = new Form())
 			{
@@ -149,7 +149,7 @@ namespace Special.Gui.Tests
 				host.Children.Add(panel);
 				host.Children.Add(f2);
 
-				input.DispatchMouseMove(M(20, 20));
+				input.DispatchMouseMove(Mouse(20, 20));
 				input.DispatchClick(new MouseEventArgs(MouseButtons.None, 1, 20, 20, 0));
 				Assert.True(f1.Focused);
 				Assert.True(panel.ContainsChildFocus);
@@ -191,7 +191,7 @@ namespace Special.Gui.Tests
 		}
 
 		[Fact]
-		public void J4_DockAndAnchorFollowParentResize_BoundsChangingCancels_VirtualLocation()
+		public void DockAndAnchorFollowParentResize_BoundsChangingCancels_VirtualLocation()
 		{
 			using (Form form = new Form())
 			{
@@ -225,7 +225,7 @@ namespace Special.Gui.Tests
 		}
 
 		[Fact]
-		public void J5_ChildrenAddRemoveReorder_ParentEvents_PrivateChildren_FixedView()
+		public void ChildrenAddRemoveReorder_ParentEvents_PrivateChildren_FixedView()
 		{
 			using (Form form = new Form())
 			{
